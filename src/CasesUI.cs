@@ -80,7 +80,7 @@ public class CasesUI : MonoBehaviour
     {
         // Opening the case panel asks the manager to rebuild its group list; any other panel drops
         // the bookmarks so they are recreated next time.
-        if (panel == ContainerCase) _managerCases.CreateCaseGroupList();
+        if (panel == ContainerCase) _managerCases.CreateCaseGroupList(SelectedCaseGroup);
         else ClearBookmarks();
     }
     //Progress changed

@@ -31,7 +31,7 @@ public class CharacterScreenParametersUI : MonoBehaviour
     string UITextForCharacterParameters = "UITextForCharacterParameters";
     private bool _created = false;
    
-    Variables.Character _character;
+    Character _character;
     
     private void OnEnable()
     {
@@ -68,7 +68,7 @@ public class CharacterScreenParametersUI : MonoBehaviour
         }
       
     }
-    public void Construct(Variables.Character character)
+    public void Construct(Character character)
     {
         _character = character;
 

@@ -1,5 +1,5 @@
 using System;
-using MellaVia.Engine.Variables.Character;
+using static MellaVia.Engine.Variables.Character;
 using UnityEngine;
 
 namespace MellaVia.Engine

@@ -248,7 +248,7 @@ namespace MellaVia.Engine
             // branches below may index with it.
             int _stageInt = (int)_bm.stage - 2;
 
-            if (_bm.stage != BattleManager.Stage.None)
+            if (_stageInt >= 0)
             {
                 GotValueText.text = _bm.resultCubic.ToString();
                 // Shows the roll needed to at least succeed at this stage, e.g. success 30 and

@@ -1,6 +1,6 @@
 using System;
 using MellaVia.Engine.Variables;
-using MellaVia.Engine.Variables.Character;
+using static MellaVia.Engine.Variables.Character;
 using Object = UnityEngine.Object;
 using PixelCrushers.DialogueSystem;
 

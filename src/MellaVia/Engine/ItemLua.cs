@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using MellaVia.Engine.Variables;
-using MellaVia.Engine.Variables.Character;
+using static MellaVia.Engine.Variables.Character;
 using Object = UnityEngine.Object;
 using PixelCrushers.DialogueSystem;
-using Cell = ManagerAnatomy.Cell;
 
 namespace MellaVia.Engine
 {
@@ -148,11 +147,15 @@ namespace MellaVia.Engine
         public Corpse corpse;
     }
 
-    public class HouseUpgrade : ItemLua
+    public class Skill : ItemLua
     {
         public int exp;
         public Tree tree;
         public int rank;
+    }
+
+    public class HouseUpgrade : Skill
+    {
     }
 
     /// <summary>

@@ -163,7 +163,7 @@ namespace MellaVia.Engine
         {
             Glossary.Entry entry = new Glossary.Entry();
 
-            Item item = _dsc.initialDatabase.items.Find(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == entryArticyID));
+            PixelCrushers.DialogueSystem.Item item = _dsc.initialDatabase.items.Find(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == entryArticyID));
             if (item == null)
             {
                 return null;

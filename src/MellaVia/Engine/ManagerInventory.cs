@@ -13,7 +13,7 @@ namespace MellaVia.Engine
     public class ManagerInventory : PersistentSingleton<ManagerInventory>
     {
         private ItemLua[] items;
-        private List<Item> ItemDS;
+        private List<PixelCrushers.DialogueSystem.Item> ItemDS;
 
         private Dictionary<string,int> _ChangeItemList;
         private void OnEnable()

@@ -4,7 +4,7 @@ using System.Linq;
 using MellaVia.Engine.Variables;
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
-using MellaVia.Engine.Variables.Character;
+using static MellaVia.Engine.Variables.Character;
 using System.Runtime.CompilerServices;
 
 namespace MellaVia.Engine

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+namespace MellaVia.Engine
+{
+    /// <summary>
+    /// A slot that takes dropped items: worn, consumable, backpack, house, basement or push-cart.
+    /// </summary>
+    public class Cell : MonoBehaviour
+    {
+        public enum TypeOutfit
+        {
+            None,
+            Armor,
+            Weapon1,
+            Weapon2,
+            Misc1,
+            Misc2,
+            Misc3,
+            Inventory,
+            Basement,
+            House,
+            Pushcart
+        }
+
+        public TypeOutfit typeOutfit;
+        public bool isBusy;
+
+        /// <summary>
+        /// The place code of the hero's InventoryitemPlace_N fields; 7 means not in the inventory.
+        /// </summary>
+        public static int TypeOutfitToArticy(TypeOutfit typeOutfit)
+        {
+            switch (typeOutfit)
+            {
+                case TypeOutfit.Armor: return 0;
+                case TypeOutfit.Weapon1: return 1;
+                case TypeOutfit.Weapon2: return 2;
+                case TypeOutfit.Misc1: return 3;
+                case TypeOutfit.Inventory: return 5;
+                case TypeOutfit.Misc2: return 8;
+                case TypeOutfit.Misc3: return 9;
+                default: return 7;
+            }
+        }
+
+        public void BusySet(bool value)
+        {
+            isBusy = value;
+        }
+
+        /// <summary>
+        /// The inventory issue adds the move into this cell.
+        /// </summary>
+        internal virtual void TakeItem(GameObject item)
+        {
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace MellaVia.Engine
+{
+    /// <summary>
+    /// Base of the item widgets: the item, the kind of cell it sits in, and its texts. Dragging
+    /// comes with the inventory issue.
+    /// </summary>
+    public class ItemHandler : MonoBehaviour, IBeginDragHandler, IEndDragHandler
+    {
+        public ItemLua item;
+        public Cell.TypeOutfit typeOutfit;
+
+        public void SetItem(ItemLua itemLua)
+        {
+            item = itemLua;
+        }
+
+        public void Initilization()
+        {
+        }
+
+        public void SetTypeCell(Cell.TypeOutfit cell)
+        {
+            typeOutfit = cell;
+        }
+
+        protected virtual void Localize()
+        {
+        }
+
+        /// <summary>
+        /// Literal backslash-n sequences become line breaks; null or empty gives an empty string.
+        /// </summary>
+        protected string SetTextValue(string text)
+        {
+            return string.IsNullOrEmpty(text) ? string.Empty : text.Replace("\\n", System.Environment.NewLine);
+        }
+
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
+        }
+    }
+}
