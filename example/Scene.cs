@@ -45,9 +45,31 @@ namespace Example
             GameManager gameManager = Add("GameManager", scene).AddComponent<GameManager>();
 
             BuildStartScreen(gameManager);
+            BuildSave(scene, gameManager);
+            BuildMap(scene, gameManager);
+            BuildTorture(scene, gameManager);
+            BuildBattle(scene, gameManager);
+            BuildInventory(scene, gameManager);
+            BuildSkills(scene, gameManager);
+            BuildCharacter(scene, gameManager);
+            BuildJournal(scene, gameManager);
+            BuildGlossary(scene, gameManager);
+            BuildSettings(scene, gameManager);
 
             root.SetActive(true);
         }
+
+        // Each job's part of the scene, in its own file (Scene.<Job>.cs).
+        static partial void BuildSave(Transform scene, GameManager gameManager);
+        static partial void BuildMap(Transform scene, GameManager gameManager);
+        static partial void BuildTorture(Transform scene, GameManager gameManager);
+        static partial void BuildBattle(Transform scene, GameManager gameManager);
+        static partial void BuildInventory(Transform scene, GameManager gameManager);
+        static partial void BuildSkills(Transform scene, GameManager gameManager);
+        static partial void BuildCharacter(Transform scene, GameManager gameManager);
+        static partial void BuildJournal(Transform scene, GameManager gameManager);
+        static partial void BuildGlossary(Transform scene, GameManager gameManager);
+        static partial void BuildSettings(Transform scene, GameManager gameManager);
 
         static void BuildUI(Transform scene)
         {

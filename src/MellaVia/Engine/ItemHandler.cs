@@ -4,8 +4,8 @@ using UnityEngine.EventSystems;
 namespace MellaVia.Engine
 {
     /// <summary>
-    /// Base of the item widgets: the item, the kind of cell it sits in, and its texts. Dragging
-    /// comes with the inventory issue.
+    /// Base of the item widgets: the item, the kind of cell it sits in, and its texts. Dropped on
+    /// a cell, the item is handed to that cell.
     /// </summary>
     public class ItemHandler : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     {
@@ -44,6 +44,11 @@ namespace MellaVia.Engine
 
         public virtual void OnEndDrag(PointerEventData eventData)
         {
+            var cell = eventData.pointerEnter != null ? eventData.pointerEnter.GetComponent<Cell>() : null;
+            if (cell != null)
+            {
+                cell.TakeItem(gameObject);
+            }
         }
     }
 }
