@@ -566,11 +566,11 @@ namespace MellaVia.Engine
                 {
                     // While an effect runs, the amount uses the current action's physicOTResult
                     // and is scaled by its actual time.
-                    physReaction += -Mathf.RoundToInt(((actions[id].physicOTResult + _sum.VictimHealthDamageOverTime)) * _sum.VictimHealthDamageOverTime) * this.GetActualActionTime(id);
+                    physReaction += -Mathf.RoundToInt(((actions[id].physicOTResult + _sum.VictimHealthDamageOverTime)) * _sum.VictimHealthDamageOverTimeKoeff) * this.GetActualActionTime(id);
                 }
                 if (nowDoTInfo.mental != 0)
                 {
-                    mentalReaction += -Mathf.RoundToInt(((actions[id].mentalOTResult + _sum.VictimMentalDamageOverTime)) * _sum.VictimMentalDamageOverTime) * this.GetActualActionTime(id);
+                    mentalReaction += -Mathf.RoundToInt(((actions[id].mentalOTResult + _sum.VictimMentalDamageOverTime)) * _sum.VictimMentalDamageOverTimeKoeff) * this.GetActualActionTime(id);
                 }
             }
 
@@ -780,6 +780,7 @@ namespace MellaVia.Engine
                     Question _question = new Question();
                     int QuestionIndex = _dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == articyidques));
                     String _ques = _dsc.initialDatabase.items[QuestionIndex].fields.Find(x => x.title == "Name").value;
+                    _question.name = _ques;
                     _question.isMain = DialogueLua.GetItemField(_ques, "isMain").AsBool;
                     _question.isAvailableOnStart = DialogueLua.GetItemField(_ques, "isAvailableOnStart").AsBool;
                     _question.isOpenRelative = DialogueLua.GetItemField(_ques, "isOpenRelative").AsBool;
