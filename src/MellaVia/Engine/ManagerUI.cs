@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using MellaVia.Engine.Variables;
 using TMPro;
 using UnityEngine;
@@ -37,6 +38,28 @@ namespace MellaVia.Engine
         public TextMeshProUGUI ChaosLevelText;
         public TextMeshProUGUI TipText;
         public TextMeshProUGUI LieText;
+
+        public TortureSelect TortureSelectPrefab;
+        public Transform TortureRows;
+        public TorturePopUpWindow TorturePopUp;
+        public TorturePopUpWindowDeath TorturePopUpDeath;
+        public TextMeshProUGUI VictimMentalText;
+        public TextMeshProUGUI VictimPhysicText;
+        public TextMeshProUGUI VictimTimeText;
+        private TortureChamberManager _tcm;
+        private List<TortureSelect> _tortureRows = new List<TortureSelect>();
+        private int _tortureActionId;
+
+        private void Awake()
+        {
+            _tcm = FindObjectOfType<TortureChamberManager>();
+            EventManager.StartListening("ActionsAdded", AddTortureRows);
+            EventManager.StartListening("TorturedStarted", ShowVictim);
+            EventManager.StartListening("ApplyAction", ShowVictim);
+            EventManager.StartListening("ApplyAnswer", ShowAnswer);
+            EventManager.StartListening("VictimDead", () => ShowTortureEnd("Torture_VictimDead"));
+            EventManager.StartListening("TimeVictimOff", () => ShowTortureEnd("Torture_TimeVictimOff"));
+        }
 
         public void Switcher(MainPages page)
         {
@@ -119,6 +142,101 @@ namespace MellaVia.Engine
         public void ChangeLie(string text)
         {
             LieText.text = text;
+        }
+
+        /// <summary>
+        /// One row per torture action, its marks from the action's values; a click opens the pop-up.
+        /// </summary>
+        private void AddTortureRows()
+        {
+            foreach (TortureChamberManager.Action action in _tcm.actions)
+            {
+                int id = action.id;
+                TortureSelect row = Instantiate(TortureSelectPrefab);
+                row.transform.SetParent(TortureRows, false);
+                row.name = "TortureRow" + id;
+                row.SetmanUI(this);
+                row.SetId(id);
+                row.Name.text = PersistentSingleton<LocalizationService>.Instance.GetTextByKey(action.name);
+                row.RedCrossSwitcher(action.physicResult);
+                row.BlueCrossSwitcher(action.mentalResult);
+                row.TimeSwitcher(action.time);
+                row.YellowDashSwitcher(action.fatigue);
+                row.BlueDashSwitcher(action.sanity);
+                row.HelperSwitcher(action.canHelperDoThis, action.isNeedHelper);
+                row.button.onClick.AddListener(() => OpenTorturePopUp(id));
+                _tortureRows.Add(row);
+            }
+        }
+
+        private void ShowVictim()
+        {
+            VictimMentalText.text = _tcm.victimNow.mental.ToString();
+            VictimPhysicText.text = _tcm.victimNow.physic.ToString();
+            VictimTimeText.text = _tcm.victimNow.time.ToString();
+            foreach (TortureSelect row in _tortureRows)
+                row.HelperTurner(_tcm.Helper.isAvailable && !_tcm.Helper.isBusy);
+        }
+
+        private void ShowAnswer()
+        {
+            ShowVictim();
+            ChangeLie(PersistentSingleton<LocalizationService>.Instance.GetTextByKey("Torture_Answer_" + _tcm.victimNow.History.Last().Answer));
+        }
+
+        private void ShowTortureEnd(string key)
+        {
+            ShowVictim();
+            TorturePopUpDeath.gameObject.SetActive(true);
+            TorturePopUpDeath.Name.text = PersistentSingleton<LocalizationService>.Instance.GetTextByKey(key);
+            TorturePopUpDeath.SetCloseButton();
+            TorturePopUpDeath.SetBackButtons(true);
+        }
+
+        /// <summary>
+        /// Talks ask one of the victim's available questions; other actions are done by the hero
+        /// (Self), the helper, or both.
+        /// </summary>
+        private void OpenTorturePopUp(int id)
+        {
+            if (_tcm.TortureState != TortureChamberManager.TortureStates.InProcess) return;
+            TortureChamberManager.Action action = _tcm.actions.Find(x => x.id == id);
+            List<TortureChamberManager.Question> questions = _tcm.victimNow.questions;
+            bool talks = action.actionType == TortureChamberManager.ActionType.Talks;
+            _tortureActionId = id;
+            TorturePopUp.gameObject.SetActive(true);
+            TorturePopUp.Name.text = PersistentSingleton<LocalizationService>.Instance.GetTextByKey(action.name);
+            TorturePopUp.Description.text = PersistentSingleton<LocalizationService>.Instance.GetTextByKey(action.description);
+            TorturePopUp.Toggles.SetActive(!talks);
+            TorturePopUp.Questions.SetActive(talks);
+            TorturePopUp.NewSelfArray(3);
+            TorturePopUp.Helper.isOn = TorturePopUp.HelperSelf.isOn = false;
+            TorturePopUp.Self.isOn = true;
+            TorturePopUp.SetSelfTrue(0);
+            for (int i = 0; i < TorturePopUp.QuesToggle.Length; i++)
+            {
+                TorturePopUp.QuesToggle[i].isOn = false;
+                TorturePopUp.QuesToggle[i].gameObject.SetActive(i < questions.Count && questions[i].isAvailableOnStart);
+                if (i < questions.Count) TorturePopUp.QuesValue[i].text = PersistentSingleton<LocalizationService>.Instance.GetTextByKey(questions[i].name);
+            }
+        }
+
+        public void DoTortureAction()
+        {
+            if (TorturePopUp.Questions.activeSelf)
+                _tcm.AskQuestion(_tortureActionId, TorturePopUp.QuesToggle.Select(x => x.isOn).ToArray());
+            else
+                _tcm.ApplyAction(_tortureActionId, TorturePopUp.IsSelf);
+            TorturePopUp.Close();
+        }
+
+        /// <summary>
+        /// Leaving writes the victim's fate, unless the run already finished, then closes the chamber.
+        /// </summary>
+        public void LeaveTorture()
+        {
+            if (_tcm.TortureState == TortureChamberManager.TortureStates.InProcess) _tcm.FinishTorture();
+            _tcm.CloseTorture();
         }
     }
 }
