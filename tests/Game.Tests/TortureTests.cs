@@ -71,6 +71,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnExhaustedHeroPaysHalfTheRestInHealth()
+        {
+            Enter();
+            Run("lua Variable['Character.Stamina'] = 4");
+            string shown = Act("TortureRow2");
+            Assert.Contains("Stamina: 0", shown);
+            // (4 - 10) / 2 = -3
+            Assert.Contains("Health: 77", shown);
+        }
+
+        [Fact]
         public void AnswersFollowTheVictimsStepsAndAPositiveAnswerOpensAQuestion()
         {
             Enter();

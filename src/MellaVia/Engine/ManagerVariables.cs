@@ -1819,7 +1819,7 @@ namespace MellaVia.Engine
         /// <summary>
         /// If the change would take stamina below zero, stamina is set to 0 and half of the
         /// overflow goes to SetCharacterHealth. Integer division truncates toward zero. Example:
-        /// stamina 3, value -10: overflow -7, helper -3, and SetCharacterHealth(-3) is called.
+        /// stamina 3, value -10: overflow -7, helper -3, and SetCharacterHealth(3) takes 3 health.
         /// </summary>
         internal void SetCharacterStamina(int value)
         {
@@ -1838,7 +1838,7 @@ namespace MellaVia.Engine
                 character.Stamina = 0;
                 DialogueLua.SetVariable("Character.Stamina", 0);
 
-                SetCharacterHealth(helper);
+                SetCharacterHealth(-helper);
             }
             else
             {
