@@ -39,28 +39,6 @@ namespace MellaVia.Engine
         public TextMeshProUGUI TipText;
         public TextMeshProUGUI LieText;
 
-        public TortureSelect TortureSelectPrefab;
-        public Transform TortureRows;
-        public TorturePopUpWindow TorturePopUp;
-        public TorturePopUpWindowDeath TorturePopUpDeath;
-        public TextMeshProUGUI VictimMentalText;
-        public TextMeshProUGUI VictimPhysicText;
-        public TextMeshProUGUI VictimTimeText;
-        private TortureChamberManager _tcm;
-        private List<TortureSelect> _tortureRows = new List<TortureSelect>();
-        private int _tortureActionId;
-
-        private void Awake()
-        {
-            _tcm = FindObjectOfType<TortureChamberManager>();
-            EventManager.StartListening("ActionsAdded", AddTortureRows);
-            EventManager.StartListening("TorturedStarted", ShowVictim);
-            EventManager.StartListening("ApplyAction", ShowVictim);
-            EventManager.StartListening("ApplyAnswer", ShowAnswer);
-            EventManager.StartListening("VictimDead", () => ShowTortureEnd("Torture_VictimDead"));
-            EventManager.StartListening("TimeVictimOff", () => ShowTortureEnd("Torture_TimeVictimOff"));
-        }
-
         public void Switcher(MainPages page)
         {
             for (int i = 0; i < Pages.Length; i++)
@@ -142,6 +120,28 @@ namespace MellaVia.Engine
         public void ChangeLie(string text)
         {
             LieText.text = text;
+        }
+
+        public TortureSelect TortureSelectPrefab;
+        public Transform TortureRows;
+        public TorturePopUpWindow TorturePopUp;
+        public TorturePopUpWindowDeath TorturePopUpDeath;
+        public TextMeshProUGUI VictimMentalText;
+        public TextMeshProUGUI VictimPhysicText;
+        public TextMeshProUGUI VictimTimeText;
+        private TortureChamberManager _tcm;
+        private List<TortureSelect> _tortureRows = new List<TortureSelect>();
+        private int _tortureActionId;
+
+        private void Awake()
+        {
+            _tcm = FindObjectOfType<TortureChamberManager>();
+            EventManager.StartListening("ActionsAdded", AddTortureRows);
+            EventManager.StartListening("TorturedStarted", ShowVictim);
+            EventManager.StartListening("ApplyAction", ShowVictim);
+            EventManager.StartListening("ApplyAnswer", ShowAnswer);
+            EventManager.StartListening("VictimDead", () => ShowTortureEnd("Torture_VictimDead"));
+            EventManager.StartListening("TimeVictimOff", () => ShowTortureEnd("Torture_TimeVictimOff"));
         }
 
         /// <summary>
