@@ -3,16 +3,47 @@ using UnityEngine;
 namespace MellaVia.Engine
 {
     /// <summary>
-    /// The map page: shown for a look, or for travel. The map issue fills both.
+    /// The map page: shown for a look (left with the back button), or for travel (left by
+    /// confirming a chosen location, which becomes the hero's current location).
     /// </summary>
     public class MapManager : MonoBehaviour
     {
+        public MapLocationDecriptionUI LocationDescription;
+        /// <summary>
+        /// Lies on the description panel, so it is seen only once a location is chosen.
+        /// </summary>
+        public GameObject ConfirmButton;
+        public GameObject BackButton;
+
+        private MapElement _chosen;
+
         public void MapJustShow()
         {
+            Open(false);
         }
 
         public void MapStart()
         {
+            Open(true);
+        }
+
+        private void Open(bool travel)
+        {
+            LocationDescription.Hide();
+            ConfirmButton.SetActive(travel);
+            BackButton.SetActive(!travel);
+        }
+
+        public void ChooseLocation(MapElement location)
+        {
+            _chosen = location;
+            LocationDescription.DisplayLocationDescription(PersistentSingleton<LocalizationService>.Instance.GetTextByKey(location.DescriptionKey), location.TimeCost);
+        }
+
+        public void ConfirmTravel()
+        {
+            PersistentSingleton<ManagerVariables>.Instance.character.locationCurrent = _chosen;
+            EventManager.TriggerEvent("MapStopped");
         }
     }
 }
