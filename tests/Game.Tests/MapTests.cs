@@ -1,0 +1,55 @@
+using System;
+using System.Reflection;
+using MellaVia.Engine;
+using MellaVia.Engine.Variables;
+using PixelCrushers.DialogueSystem;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MapTests : GameTest
+    {
+        static MapElement HeroLocation()
+        {
+            FieldInfo field = typeof(Character).GetField("locationCurrent", BindingFlags.NonPublic | BindingFlags.Instance);
+            return (MapElement)field.GetValue(PersistentSingleton<ManagerVariables>.Instance.character);
+        }
+
+        [Fact]
+        public void HeaderMapShowsLocationsAndBackReturnsToTheDiary()
+        {
+            Assert.Contains("pages: StartScreen, Map", Run("click NewGame", "click MapButton", "show"));
+            string tavern = Run("click MapTavern", "show");
+            Assert.Contains("LocationActivityDescription: Ale, rumours and a card game in the back room.", tavern);
+            Assert.Contains("UILabelLocTimeCost: Time cost", tavern);
+            Assert.Contains("LocationTimeCost: 2", tavern);
+            string church = Run("click MapChurch", "show");
+            Assert.Contains("LocationActivityDescription: A quiet prayer before the altar.", church);
+            Assert.DoesNotContain("Time cost", church);
+            Assert.Contains("pages: StartScreen, Diary", Run("click MapBack", "show"));
+        }
+
+        [Fact]
+        public void DialogueTravelSetsTheHeroLocationAndReturnsToTheDiary()
+        {
+            Assert.Contains("pages: StartScreen, Map", Run("click NewGame", "choose 3", "show"));
+            Assert.True(DialogueLua.GetVariable("Map.TravelIsGenerallyPossible").AsBool);
+            Assert.Throws<ArgumentException>(() => Run("click MapBack"));
+            string shown = Run("click MapChurch", "click MapConfirm", "show");
+            Assert.Contains("pages: StartScreen, Diary", shown);
+            Assert.Contains("dialogue: You lock the door and set out into town.", shown);
+            Assert.Equal("MapChurch", HeroLocation().name);
+        }
+
+        [Fact]
+        public void AfterATravelTheHeaderMapOnlyLooks()
+        {
+            Run("click NewGame", "choose 3", "click MapTavern", "click MapConfirm", "click MapButton");
+            Assert.DoesNotContain("LocationActivityDescription", Run("show"));
+            Run("click MapChurch");
+            Assert.Throws<ArgumentException>(() => Run("click MapConfirm"));
+            Assert.Equal("MapTavern", HeroLocation().name);
+            Assert.Contains("pages: StartScreen, Diary", Run("click MapBack", "show"));
+        }
+    }
+}
