@@ -99,7 +99,7 @@ namespace Example
         static void BuildStartScreen(GameManager gameManager)
         {
             Transform startScreen = _managerUI.startScreen.transform;
-            Button("NewGame", startScreen, gameManager.NewLoadGame);
+            Button("NewGame", startScreen, () => { EventManager.TriggerEvent("LevelLoad"); gameManager.NewLoadGame(); });
         }
 
         /// <summary>The names of the shown pages, the start screen first.</summary>

@@ -190,7 +190,7 @@ namespace MellaVia.Engine
 
         public void NewLoadGame()
         {
-            if (isnowloadinglevel)
+            if (!isnowloadinglevel)
             {
                 Debug.LogError("f1");
                 return;
@@ -238,6 +238,7 @@ namespace MellaVia.Engine
         /// </summary>
         private void StartlevelLoading()
         {
+            isnowloadinglevel = true;
             RemoveLuaObserver();
             SceneManager.LoadScene("0", LoadSceneMode.Additive);
             StartCoroutine(StartLoadingScreen());
@@ -260,6 +261,7 @@ namespace MellaVia.Engine
 
             _mUI.startScreen.gameObject.SetActive(false);
             SceneManager.UnloadSceneAsync("0");
+            isnowloadinglevel = false;
         }
 
         private void OnApplyPersistentData()

@@ -1,0 +1,25 @@
+using MellaVia.Engine;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+    public static partial class Scene
+    {
+        static partial void BuildSave(Transform scene, GameManager gameManager)
+        {
+            Add("DialogueEvents", scene).AddComponent<DialogueEvents>().onConversationLine
+                .AddListener(entry => gameManager.currentEntryId = Field.LookupValue(entry.fields, "Articy Id"));
+
+            Transform startScreen = _managerUI.startScreen.transform;
+            Button("Continue", startScreen, () => { EventManager.TriggerEvent("LevelLoad"); gameManager.LoadLastGame(); });
+            Button("StartDay1", startScreen, () => { EventManager.TriggerEvent("LevelLoad"); gameManager.StartGame(1); });
+
+            // Scene "0", loaded additively while a game loads, covers the start screen until it is hidden.
+            GameObject loading = Text("LoadingScreen", startScreen, "Loading...").gameObject;
+            loading.SetActive(false);
+            SceneManager.sceneLoaded += (loaded, mode) => loading.SetActive(true);
+        }
+    }
+}
