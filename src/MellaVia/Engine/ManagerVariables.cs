@@ -57,6 +57,8 @@ namespace MellaVia.Engine
         {
             _dsc = GameObject.FindGameObjectWithTag("Dialogue Manager Custom").GetComponent<DialogueSystemController>();
             Initiliaze();
+            CharacterVariablesAddEvent();
+            WorldVariablesAddEvent();
             // Every scene load rebuilds world, character, house, basement and history from the Lua
             // state. The history of earlier fragments is discarded.
             SceneManager.sceneLoaded += OnSceneLoaded;
@@ -70,9 +72,9 @@ namespace MellaVia.Engine
 
         /// <summary>
         /// Order matters here. _manUI must be found before TakeCharacterVariables and
-        /// SetWorldVariables, because both push values to the UI. The observers are registered
-        /// last, so the cached values already match Lua when the first callback compares against
-        /// them.
+        /// SetWorldVariables, because both push values to the UI. Awake registers the observers
+        /// once, after it, so the cached values already match Lua when the first callback compares
+        /// against them.
         /// </summary>
         public void Initiliaze()
         {
@@ -93,9 +95,6 @@ namespace MellaVia.Engine
             _manUI = FindObjectOfType<ManagerUI>();
             TakeCharacterVariables();
             SetWorldVariables();
-
-            CharacterVariablesAddEvent();
-            WorldVariablesAddEvent();
 
 
         }
