@@ -95,12 +95,12 @@ namespace Example
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(text.gameObject.name + ": " + text.text);
             if (DialogueManager.IsConversationActive)
             {
-                sb.AppendLine("dialogue: " + Field.LookupValue(DialogueManager.CurrentEntry.fields, "Dialogue Text"));
+                sb.AppendLine("dialogue: " + DialogueManager.CurrentEntry.currentDialogueText);
                 List<DialogueEntry> responses = DialogueManager.CurrentResponses;
                 for (int i = 0; i < responses.Count; i++)
                                     {
-                    string text = Field.LookupValue(responses[i].fields, "Menu Text");
-                    sb.AppendLine("  " + (i + 1) + ". " + (text == "" ? Field.LookupValue(responses[i].fields, "Dialogue Text") : text));
+                    string text = responses[i].currentMenuText;
+                    sb.AppendLine("  " + (i + 1) + ". " + (text == "" ? responses[i].currentDialogueText : text));
                 }
             }
             return sb.ToString();

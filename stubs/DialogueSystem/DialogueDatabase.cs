@@ -107,6 +107,24 @@ namespace PixelCrushers.DialogueSystem
     public class DialogueEntry : Asset
     {
         public List<int> links = new List<int>();
+
+        // The text in the language set by DialogueManager.SetLanguage: the field titled with the
+        // language code ("Menu Text <code>" for the menu text), else the default field.
+        public string currentDialogueText
+        {
+            get { return Localized(DialogueManager.Language, "Dialogue Text"); }
+        }
+
+        public string currentMenuText
+        {
+            get { return Localized("Menu Text " + DialogueManager.Language, "Menu Text"); }
+        }
+
+        private string Localized(string title, string defaultTitle)
+        {
+            string text = Field.LookupValue(fields, title);
+            return text == "" ? Field.LookupValue(fields, defaultTitle) : text;
+        }
     }
 
     public class Field

@@ -40,6 +40,7 @@ namespace PixelCrushers.DialogueSystem
             EntryShown = null;
             watches = new List<LuaWatchItem>();
             DisplaySettings = new DisplaySettings();
+            Language = "";
             Lua.Environment = Lua.NewScript();
             var database = controller.initialDatabase;
             var variables = new Table(Lua.Environment);
@@ -76,8 +77,11 @@ namespace PixelCrushers.DialogueSystem
             foreach (var watch in watches.Where(x => x.frequency == frequency).ToList()) watch.Check();
         }
 
+        internal static string Language { get; private set; } = "";
+
         public static void SetLanguage(string language)
         {
+            Language = language;
         }
 
         public static void StartConversation(string title)
@@ -89,6 +93,7 @@ namespace PixelCrushers.DialogueSystem
         {
             LastConversationStarted = title;
             conversation = controller.initialDatabase.conversations.Find(x => Field.LookupValue(x.fields, "Title") == title);
+            if (conversation == null) return;
             Show(entryTitle == null
                 ? conversation.dialogueEntries.OrderBy(x => x.id).First()
                 : conversation.dialogueEntries.Find(x => Field.LookupValue(x.fields, "Title") == entryTitle));
