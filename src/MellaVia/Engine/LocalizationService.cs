@@ -46,6 +46,19 @@ namespace MellaVia.Engine
             }
         }
 
+        /// <summary>
+        /// Starts in the language the settings screen saved under "local" (an availableLang code).
+        /// </summary>
+        protected override void Awake()
+        {
+            base.Awake();
+            int saved = availableLang.IndexOf(ZPlayerPrefs.GetString("local"));
+            if (saved >= 0)
+            {
+                _localization = availableLanguages[saved];
+            }
+        }
+
         public List<LocalizationVersionEntry> LocalizationVersion
         {
             get { return availableLanguages.Select(x => new LocalizationVersionEntry { Item = x, VersionOnDisk = LoadTable(x).Version }).ToList(); }
