@@ -65,12 +65,14 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static readonly System.Random rng = new System.Random();
+        private static System.Random rng = new System.Random();
 
         public static int Range(int minInclusive, int maxExclusive)
         {
             return rng.Next(minInclusive, maxExclusive);
         }
+
+        public static void InitState(int seed) { rng = new System.Random(seed); }
     }
 
     public static class Application
