@@ -44,6 +44,7 @@ namespace MellaVia.Engine
             {
                 Pages[i].SetActive(i == (int)page);
             }
+            if (page == MainPages.Battle) Pages[(int)page].GetComponent<BattleUI>().StartListeningEvent();
         }
 
         public void ChangeHealth(int value)
