@@ -531,6 +531,14 @@ namespace MellaVia.Engine
 
         public void UseItem(Item item)
         {
+            var consumable = (Consumable)item;
+            man.inventory.consumablesApplied[man.inventory.consumablesApplied.FindIndex(x => x.Name == "NullConsumable")] = consumable;
+            man.inventory.consumables[man.inventory.consumables.IndexOf(consumable)] = PersistentSingleton<ManagerVariables>.Instance.TakeConsumable("NullConsumable");
+            PersistentSingleton<ManagerVariables>.Instance.SetItemInBackpack(consumable, -1);
+            battleInfo.success = CalculateChance();
+            for (var i = 0; i < 4; i++)
+                battleInfo.failed[i] = 100 - battleInfo.success[i] - battleInfo.triumph[i];
+            EventManager.TriggerEvent("BattleStageCalculated");
         }
 
         private ResultForStageInfo[] TakeResultsForStage(string name)

@@ -234,6 +234,7 @@ namespace MellaVia.Engine
 
             for (int i = 0; i < 3; i++)
             {
+                LittleItems[i].GetComponent<ItemHandler>().SetItem(_bm.man.inventory.consumables[i]);
                 if (_bm.man.inventory.consumables[i].technicalName == "nullconsumable")
                     LittleItems[i].color = new Color(0, 0, 0, 0);
                 else

@@ -879,7 +879,7 @@ namespace MellaVia.Engine
                     if (DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString != "0x0000000000000000")
                         if (!string.IsNullOrEmpty(DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString))
                         {
-                            if (character.inventory.consumables[0].Name != "NullConsumable")
+                            if (character.inventory.consumables[0].Name == "NullConsumable")
                             {
                                 character.inventory.consumables[0] = TakeConsumable(_dsc.initialDatabase.items[itemNum].fields.Find(x => x.title == "Name").value);
                                 if (count > 1)
