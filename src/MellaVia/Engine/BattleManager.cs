@@ -631,8 +631,7 @@ namespace MellaVia.Engine
             PersistentSingleton<ManagerVariables>.Instance.character.assistant.TrustLevel +=
                 battleInfo.resultsInfo[resultInfoIndex].results[(int)resultType].assistantRelationship;
 
-            // Money is written as the outcome value itself, not added to the current amount.
-            DialogueLua.SetVariable("Inventory.Money",
+            DialogueLua.SetVariable("Inventory.Money", DialogueLua.GetVariable("Inventory.Money").AsInt +
                 battleInfo.resultsInfo[resultInfoIndex].results[(int)resultType].money);
 
             // Written back to Lua so the dialogue can branch on where the battle ended.
