@@ -1,0 +1,124 @@
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BattleTests : GameTest
+    {
+        const string Hero = "Executioner";
+
+        string StartBattle()
+        {
+            return Run("click NewGame", "next", "choose 3", "show");
+        }
+
+        string PickStage(int stage, int seed)
+        {
+            UnityEngine.Random.InitState(seed);
+            return Run("click BattleStage" + stage, "wait 4", "show");
+        }
+
+        static bool Interactable(string name)
+        {
+            return GameObject.Find(name).GetComponent<Button>().interactable;
+        }
+
+        [Fact]
+        public void DialogueStartsTheBattleWithEnemyOddsAndHeroStats()
+        {
+            string shown = StartBattle();
+            Assert.Contains("pages: StartScreen, Battle", shown);
+            Assert.Contains("BattleEnemyName: Drunk butcher", shown);
+            Assert.Contains("BattleStage1Success: 1%", shown);
+            Assert.Contains("BattleStage1Triumph: 0%", shown);
+            Assert.Contains("BattleStage1Fail: 99%", shown);
+            Assert.Contains("BattleForceHero: 2", shown);
+            Assert.Contains("BattleForceEnemy: 1", shown);
+            Assert.False(Interactable("BattleStage0"));
+            Assert.True(Interactable("BattleStage1"));
+            Assert.True(Interactable("BattleStage3"));
+        }
+
+        [Fact]
+        public void PickingStagesRollsLocksEarlierStagesAndEndsRetriesAtTheLast()
+        {
+            StartBattle();
+            string shown = PickStage(1, 1);
+            Assert.Contains("BattleRoll: 25", shown);
+            Assert.Contains("BattleResultText: Fail", shown);
+            Assert.False(Interactable("BattleStage2"));
+            Assert.True(Interactable("BattleRemind"));
+
+            Run("click BattleRemind", "wait 1");
+            Assert.False(Interactable("BattleStage1"));
+            Assert.True(Interactable("BattleStage2"));
+            Assert.True(Interactable("BattleStage3"));
+
+            PickStage(3, 1);
+            Assert.False(Interactable("BattleRemind"));
+            Assert.True(Interactable("BattleAccept"));
+        }
+
+        [Fact]
+        public void AcceptAppliesTheStageResultAndStartsTheEndConversation()
+        {
+            StartBattle();
+            PickStage(3, 1);
+            string shown = Run("click BattleAccept", "wait 1", "show");
+            Assert.Contains("pages: StartScreen, Diary", shown);
+            Assert.Contains("Health: 50", shown);
+            Assert.Contains("Sanity: 60", shown);
+            Assert.Contains("Money: 20", shown);
+            Assert.Contains("Tip: Money -20\nHealth -30\nSanity -10", shown);
+            Assert.Contains("dialogue: The tavern falls quiet behind you.", shown);
+            Assert.Equal(4, DialogueLua.GetItemField("Battle_Tavern", "StageOut").AsInt);
+            Assert.Equal(1, DialogueLua.GetItemField("Battle_Tavern", "State").AsInt);
+        }
+
+        [Fact]
+        public void DraggedConsumableCountsInTheOddsLeavesTheInventoryAndGoes()
+        {
+            StartBattle();
+            string shown = Run("drag BattleConsumable0 BattleDragZone", "show");
+            Assert.Contains("BattleStage1Success: 27%", shown);
+            Assert.Contains("BattleStage1Fail: 59%", shown);
+            Assert.Contains("BattleIntimidationOdds: 27ˆ", shown);
+            Assert.False(DialogueLua.GetActorField(Hero, "InventoryitemHave_10").AsBool);
+            Assert.Equal(0, DialogueLua.GetActorField(Hero, "InventoryitemCount_10").AsInt);
+            Assert.NotNull(GameObject.Find("BattleConsumable0"));
+            Run("wait 2.5");
+            Assert.Null(GameObject.Find("BattleConsumable0"));
+
+            Assert.Contains("BattleResultText: Success", PickStage(1, 0));
+        }
+
+        [Fact]
+        public void DropOnAConsumableCellIsIgnored()
+        {
+            StartBattle();
+            string shown = Run("drag BattleConsumable0 BattleConsumableCell1", "show");
+            Assert.Contains("BattleStage1Success: 1%", shown);
+            Assert.Equal(1, DialogueLua.GetActorField(Hero, "InventoryitemCount_10").AsInt);
+        }
+
+        [Fact]
+        public void TriumphThenARetryRollsAgainstPenalisedOddsAndAcceptTakesTheLaterStage()
+        {
+            StartBattle();
+            Run("drag BattleConsumable0 BattleDragZone");
+            Assert.Contains("BattleResultText: Triumph", PickStage(1, 6));
+            Run("click BattleRemind", "wait 1");
+            string shown = PickStage(2, 0);
+            Assert.Contains("BattleRoll: 73", shown);
+            Assert.Contains("BattleStage2Fail: 74%", shown);
+            Assert.Contains("BattleResultText: Fail", shown);
+
+            shown = Run("click BattleAccept", "wait 1", "show");
+            Assert.Contains("Health: 60", shown);
+            Assert.Contains("Stamina: 45", shown);
+            Assert.Equal(3, DialogueLua.GetItemField("Battle_Tavern", "StageOut").AsInt);
+        }
+    }
+}
