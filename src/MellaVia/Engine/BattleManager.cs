@@ -531,6 +531,14 @@ namespace MellaVia.Engine
 
         public void UseItem(Item item)
         {
+            var consumable = (Consumable)item;
+            man.inventory.consumablesApplied[man.inventory.consumablesApplied.FindIndex(x => x.Name == "NullConsumable")] = consumable;
+            man.inventory.consumables[man.inventory.consumables.IndexOf(consumable)] = PersistentSingleton<ManagerVariables>.Instance.TakeConsumable("NullConsumable");
+            PersistentSingleton<ManagerVariables>.Instance.SetItemInBackpack(consumable, -1);
+            battleInfo.success = CalculateChance();
+            for (var i = 0; i < 4; i++)
+                battleInfo.failed[i] = 100 - battleInfo.success[i] - battleInfo.triumph[i];
+            EventManager.TriggerEvent("BattleStageCalculated");
         }
 
         private ResultForStageInfo[] TakeResultsForStage(string name)
@@ -623,8 +631,7 @@ namespace MellaVia.Engine
             PersistentSingleton<ManagerVariables>.Instance.character.assistant.TrustLevel +=
                 battleInfo.resultsInfo[resultInfoIndex].results[(int)resultType].assistantRelationship;
 
-            // Money is written as the outcome value itself, not added to the current amount.
-            DialogueLua.SetVariable("Inventory.Money",
+            DialogueLua.SetVariable("Inventory.Money", DialogueLua.GetVariable("Inventory.Money").AsInt +
                 battleInfo.resultsInfo[resultInfoIndex].results[(int)resultType].money);
 
             // Written back to Lua so the dialogue can branch on where the battle ended.

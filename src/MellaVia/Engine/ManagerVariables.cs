@@ -57,6 +57,8 @@ namespace MellaVia.Engine
         {
             _dsc = GameObject.FindGameObjectWithTag("Dialogue Manager Custom").GetComponent<DialogueSystemController>();
             Initiliaze();
+            CharacterVariablesAddEvent();
+            WorldVariablesAddEvent();
             // Every scene load rebuilds world, character, house, basement and history from the Lua
             // state. The history of earlier fragments is discarded.
             SceneManager.sceneLoaded += OnSceneLoaded;
@@ -70,9 +72,9 @@ namespace MellaVia.Engine
 
         /// <summary>
         /// Order matters here. _manUI must be found before TakeCharacterVariables and
-        /// SetWorldVariables, because both push values to the UI. The observers are registered
-        /// last, so the cached values already match Lua when the first callback compares against
-        /// them.
+        /// SetWorldVariables, because both push values to the UI. Awake registers the observers
+        /// once, after it, so the cached values already match Lua when the first callback compares
+        /// against them.
         /// </summary>
         public void Initiliaze()
         {
@@ -93,9 +95,6 @@ namespace MellaVia.Engine
             _manUI = FindObjectOfType<ManagerUI>();
             TakeCharacterVariables();
             SetWorldVariables();
-
-            CharacterVariablesAddEvent();
-            WorldVariablesAddEvent();
 
 
         }
@@ -879,7 +878,7 @@ namespace MellaVia.Engine
                     if (DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString != "0x0000000000000000")
                         if (!string.IsNullOrEmpty(DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString))
                         {
-                            if (character.inventory.consumables[0].Name != "NullConsumable")
+                            if (character.inventory.consumables[0].Name == "NullConsumable")
                             {
                                 character.inventory.consumables[0] = TakeConsumable(_dsc.initialDatabase.items[itemNum].fields.Find(x => x.title == "Name").value);
                                 if (count > 1)
