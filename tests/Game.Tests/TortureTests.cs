@@ -62,12 +62,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HelperAndSelfRestoresTheHerosStamina()
+        public void HelperAndSelfRestoresTheHerosStaminaAndTheHelperActsToo()
         {
             Enter();
+            UnityEngine.Random.InitState(2);
             string shown = Act("TortureRow2", "set TortureHelperSelf true");
             Assert.Contains("Sanity: 70", shown);
             Assert.Contains("Stamina: 85", shown);
+            // Seed 2 draws the burn (physic 10): 80 - 10 - 20.
+            Assert.Contains("VictimPhysic: 50", shown);
         }
 
         [Fact]
