@@ -132,8 +132,8 @@ using UnityEngine.EventSystems;
             if (SkillButton != null && CheckIfCharacterStatesAllow() == true) {
 
                 // The listener is added only if the worldview scores allow it at this moment, so a
-                // skill locked during Initiliaze stays unclickable until it is called again. Each
-                // further call adds one more listener.
+                // skill locked during Initiliaze stays unclickable until it is called again.
+                SkillButton.onClick.RemoveAllListeners();
                 SkillButton.onClick.AddListener(delegate { LearnSkill(); });
             }
             Construct();
@@ -206,7 +206,7 @@ using UnityEngine.EventSystems;
             // Learn skill
             if (ManagerSkills.Instance.CanLearnSkill(SkillTechnicalName) == shouldBeTrue) {
                 // Modal Window about the skill
-                _cSSUI._PopUpWindow.gameObject.SetActive(false);
+                _cSSUI._PopUpWindow.Container.gameObject.SetActive(false);
                 // The stat popup is hidden first so it does not stay over the confirmation dialog;
                 // this component is passed along so the dialog can call SKillLearned back.
                 _cSSUI.ShowModalWindow(_Skill, this);

@@ -10,7 +10,7 @@ public class ModalWindow : MonoBehaviour
     public GameObject ModalPanelContainer;
     public Button TransparentBack;
 
-    private void OnStart()
+    private void Start()
     {
         gameObject.SetActive(false);
     }
