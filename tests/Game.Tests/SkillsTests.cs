@@ -104,6 +104,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMaximumBonusCountsOnceWhileActiveAndIsTakenBackWhenTheSkillTurnsInactive()
+        {
+            Run("lua Variable[\"World.Worldview\"] = 1", "click SkillsButton", "click SkillAnatomy", "click SkillModalYes");
+            Assert.Equal(110, Hero.max.Health);
+            Run("lua Variable[\"World.Politics\"] = 1");
+            Assert.Equal(110, Hero.max.Health);
+            Run("lua Variable[\"World.Worldview\"] = 0");
+            Assert.Equal(100, Hero.max.Health);
+        }
+
+        [Fact]
         public void HoveringASkillShowsItsCardAndLeavingHidesItAfterTheFade()
         {
             string card = Run("click SkillsButton", "hover SkillEndurance", "show");

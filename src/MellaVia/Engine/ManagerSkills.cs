@@ -106,8 +106,7 @@ namespace MellaVia.Engine
 
 			//------------------------------Max Character Values------------------------------
 			PersistentSingleton<ManagerVariables>.Instance.character.skillSumVariables.max.Health += skill.max.Health;
-			// Raises the hero's real max as well as the sum. This max is never lowered when the
-			// sum is reset, so each re-activation pass raises it again.
+			// Raises the hero's real max as well as the sum; ReActiveSkills takes the old sum back first.
 			PersistentSingleton<ManagerVariables>.Instance.character.max.Health += skill.max.Health;
 			PersistentSingleton<GameManager>.Instance._mUI.ChangeHealth(PersistentSingleton<ManagerVariables>.Instance.character.Health);
 			
@@ -166,6 +165,10 @@ namespace MellaVia.Engine
 		/// </summary>
 		private void ReActiveSkills(LuaWatchItem luaWatchItem, Lua.Result newValue)
 		{
+			MellaVia.Engine.Variables.Character man = PersistentSingleton<ManagerVariables>.Instance.character;
+			man.max.Health -= man.skillSumVariables.max.Health;
+			man.max.Mental -= man.skillSumVariables.max.Mental;
+			man.max.Stamina -= man.skillSumVariables.max.Stamina;
 			ResetSkillSum();
 			foreach (var skill in PersistentSingleton<ManagerVariables>.Instance.character.skillsHave)
 			{
