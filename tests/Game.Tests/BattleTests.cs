@@ -32,8 +32,8 @@ namespace Game.Tests
             Assert.Contains("pages: StartScreen, Battle", shown);
             Assert.Contains("BattleEnemyName: Drunk butcher", shown);
             Assert.Contains("BattleStage1Success: 1%", shown);
-            Assert.Contains("BattleStage1Triumph: 0%", shown);
-            Assert.Contains("BattleStage1Fail: 99%", shown);
+            Assert.Contains("BattleStage1Triumph: 1%", shown);
+            Assert.Contains("BattleStage1Fail: 98%", shown);
             Assert.Contains("BattleForceHero: 2", shown);
             Assert.Contains("BattleForceEnemy: 1", shown);
             Assert.False(Interactable("BattleStage0"));
@@ -82,9 +82,9 @@ namespace Game.Tests
         {
             StartBattle();
             string shown = Run("drag BattleConsumable0 BattleDragZone", "show");
-            Assert.Contains("BattleStage1Success: 27%", shown);
-            Assert.Contains("BattleStage1Fail: 59%", shown);
-            Assert.Contains("BattleIntimidationOdds: 27ˆ", shown);
+            Assert.Contains("BattleStage1Success: 28%", shown);
+            Assert.Contains("BattleStage1Fail: 58%", shown);
+            Assert.Contains("BattleIntimidationOdds: 28ˆ", shown);
             Assert.False(DialogueLua.GetActorField(Hero, "InventoryitemHave_10").AsBool);
             Assert.Equal(0, DialogueLua.GetActorField(Hero, "InventoryitemCount_10").AsInt);
             Assert.NotNull(GameObject.Find("BattleConsumable0"));

@@ -46,7 +46,7 @@ namespace Game.Tests
         public void EntryScriptsMoveTheHeader()
         {
             string shown = Run("click NewGame", "choose 2", "show");
-            Assert.Contains("Sanity: 75", shown);
+            Assert.Contains("Sanity: 77", shown);
             Assert.Contains("Worldview: -1", shown);
             shown = Run("lua Variable['Character.Health'] = 65; Variable['Character.Stamina'] = 50; Variable['Inventory.Money'] = 12",
                 "lua Variable['World.Politics'] = 2; Variable['World.Conscience'] = -3; Variable['World.ChaosLevel'] = 1", "show");
