@@ -25,6 +25,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) go.SetActive(false);
             foreach (GameObject go in objects.ToArray()) MarkDestroyed(go);
             objects.Clear();
             coroutines.Clear();
