@@ -36,8 +36,8 @@ public class GlossaryEntryUI : MonoBehaviour {
         }
         // Updating visual
         EntryDescription.text = _entry.Text;
-        // The marker value "GlossarySource_NotSet" hides the source line instead of showing it.
-        if ("GlossarySource_NotSet" == _entry.Source) {
+        // The marker value "GlossarySource_NotSet", or no source at all, hides the source line.
+        if ("GlossarySource_NotSet" == _entry.Source || string.IsNullOrEmpty(_entry.Source)) {
             EntrySource.enabled = false;
         }
         else {

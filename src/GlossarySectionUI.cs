@@ -57,7 +57,7 @@ public class GlossarySectionUI : MonoBehaviour
         }
 
         // Default subsection
-        Glossary.Section defaultSection = managerGlossary.Glossary.Sections[managerGlossary.SelectedSection];
+        Glossary.Section defaultSection = _section;
         Glossary.Subsection defaultSubsection = defaultSection.SubsectionsList[0];
         SubsectionUI.Construct (_managerGlossary, defaultSubsection);
     }
