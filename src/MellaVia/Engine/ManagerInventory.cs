@@ -59,10 +59,9 @@ namespace MellaVia.Engine
         {
             foreach (var VARIABLE in _houseUpgrades.Keys)
             {
-                // The flag is stored inverted against the count: a count of 0 writes true and any
-                // other count writes false. FindIndex returns -1 for a name missing from
-                // houseUpgrades, and indexing with -1 throws.
-                PersistentSingleton<ManagerVariables>.Instance.house.isHouseUpgradesHave[PersistentSingleton<ManagerVariables>.Instance.house.houseUpgrades.FindIndex(x => x.Name == VARIABLE)] = _houseUpgrades[VARIABLE] != 0 ? false : true;
+                // FindIndex returns -1 for a name missing from houseUpgrades, and indexing with -1
+                // throws.
+                PersistentSingleton<ManagerVariables>.Instance.house.isHouseUpgradesHave[PersistentSingleton<ManagerVariables>.Instance.house.houseUpgrades.FindIndex(x => x.Name == VARIABLE)] = _houseUpgrades[VARIABLE] != 0;
                 PersistentSingleton<ManagerVariables>.Instance.AddHouseUpgrades(VARIABLE);
             }
         }
@@ -81,6 +80,7 @@ namespace MellaVia.Engine
                         .Find(y => y.id == DialogueLua.GetVariable("Technical.ConversationId").AsInt).dialogueEntries
                         .Find(x => x.fields.Find(y => y.title == "Articy Id").value ==
                                    DialogueLua.GetVariable("Technical.DialogueFragmentId").AsString));
+                PersistentSingleton<ManagerVariables>.Instance.OnContentChanged();
             }
         }
 
@@ -95,6 +95,7 @@ namespace MellaVia.Engine
                         .Find(y => y.id == DialogueLua.GetVariable("Technical.ConversationId").AsInt).dialogueEntries
                         .Find(x => x.fields.Find(y => y.title == "Articy Id").value ==
                                    DialogueLua.GetVariable("Technical.DialogueFragmentId").AsString));
+                PersistentSingleton<ManagerVariables>.Instance.OnContentChanged();
             }
         }
 
@@ -237,8 +238,8 @@ namespace MellaVia.Engine
                       if (isSet)
                       {
                           // Slots are checked in a fixed order: armor, main weapon, second weapon,
-                          // consumables, then backpack. Only the first slot that holds the item is
-                          // emptied and chosen as the place to refill.
+                          // consumables, then backpack. The first slot that holds the item is
+                          // emptied and chosen as the place to refill; backpack copies always go.
                           if (PersistentSingleton<ManagerVariables>.Instance.character.inventory.armor!=null &&
                               PersistentSingleton<ManagerVariables>.Instance.character.inventory.armor.technicalName == _item.technicalName)
                           {
@@ -289,16 +290,16 @@ namespace MellaVia.Engine
                           }
                           else
                           {
-                              // RemoveAll matches by Name, so every copy in the backpack is
-                              // dropped before the new count is added.
-                              PersistentSingleton<ManagerVariables>.Instance.character.inventory.backpack.RemoveAll(
-                                  x => x.Name == _item.Name);
                               place = Cell.TypeOutfit.Inventory;
                           }
 
+                          // RemoveAll matches by Name, so every copy in the backpack is
+                          // dropped before the new count is added.
+                          PersistentSingleton<ManagerVariables>.Instance.character.inventory.backpack.RemoveAll(
+                              x => x.Name == _item.Name);
                           // This runs after every removal branch and records the item with count
                           // 0.
-                          PersistentSingleton<ManagerVariables>.Instance.SetItemInBackpack(_item, 0, false);
+                          PersistentSingleton<ManagerVariables>.Instance.SetItemInBackpack(_item, -int.MaxValue, false);
                          
                       }
                       

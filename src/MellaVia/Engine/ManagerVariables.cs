@@ -464,6 +464,7 @@ namespace MellaVia.Engine
         private HouseUpgrade TakeHouseUpgrade(string name)
         {
             var v = new HouseUpgrade();
+            v.Name = name;
             v.technicalName = DialogueLua.GetItemField(name, "technicalName").AsString;
 
             v.exp = DialogueLua.GetItemField(name, "Exp").AsInt;
@@ -615,6 +616,7 @@ namespace MellaVia.Engine
         public Corpse TakeCorpse(string name)
         {
             Corpse v = new Corpse();
+            v.Name = name;
             v.articyId = DialogueLua.GetItemField(name, "Articy Id").AsString;
             v.technicalName = DialogueLua.GetItemField(name, "technicalName").AsString;
 
@@ -633,15 +635,12 @@ namespace MellaVia.Engine
             for (int i = 1; i <= 4; i++)
             {
                 string tn = string.Empty;
-                // The part name is resolved before the placeholder and empty checks below. If no
-                // item carries that Articy Id, FindIndex gives -1 and the indexer throws even for
-                // an empty part.
-                tn = _dsc.initialDatabase.items[_dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == DialogueLua.GetItemField(name, "Part" + i).AsString))].fields.Find(x => x.title == "Name").value;
-                if (DialogueLua.GetActorField(name, "Part" + i).AsString != "0x0000000000000000")
+                if (DialogueLua.GetItemField(name, "Part" + i).AsString != "0x0000000000000000")
                     if (DialogueLua.GetItemField(name, "Part" + i).AsString != string.Empty)
                     {
+                        tn = _dsc.initialDatabase.items[_dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == DialogueLua.GetItemField(name, "Part" + i).AsString))].fields.Find(x => x.title == "Name").value;
                         v.corpsepart.Add(TakeCorpsePart(tn));
-                        v.isCorpsePartUsed.Add(DialogueLua.GetActorField(name, "isUsedPart" + i).AsBool);
+                        v.isCorpsePartUsed.Add(DialogueLua.GetItemField(name, "isUsedPart" + i).AsBool);
                     }
             }
             return v;
@@ -651,15 +650,16 @@ namespace MellaVia.Engine
         {
 
             string articyId = "nope";
-            for (int i = 1; i <= DialogueLua.GetActorField(HouseName, "HouseAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetItemField(HouseName, "HouseAvailableSlotsCount").AsInt; i++)
             {
-                articyId = "HouseitemHouse_" + i;
+                if (DialogueLua.GetItemField(HouseName, "HouseitemSlot_" + i).AsString == DialogueLua.GetItemField(name, "Articy Id").AsString)
+                    articyId = "HouseitemHave_" + i;
 
             }
 
             if (articyId != "nope")
             {
-                DialogueLua.SetActorField(HouseName, articyId, "True");
+                DialogueLua.SetItemField(HouseName, articyId, "True");
             }
         }
 
@@ -879,7 +879,7 @@ namespace MellaVia.Engine
                     if (DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString != "0x0000000000000000")
                         if (!string.IsNullOrEmpty(DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString))
                         {
-                            if (character.inventory.consumables[0].Name != "NullConsumable")
+                            if (character.inventory.consumables[0].Name == "NullConsumable")
                             {
                                 character.inventory.consumables[0] = TakeConsumable(_dsc.initialDatabase.items[itemNum].fields.Find(x => x.title == "Name").value);
                                 if (count > 1)
@@ -905,10 +905,9 @@ namespace MellaVia.Engine
                     if (DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString != "0x0000000000000000")
                         if (!string.IsNullOrEmpty(DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString))
                         {
-                            if (character.inventory.consumables[1].Name != "NullConsumable")
+                            if (character.inventory.consumables[1].Name == "NullConsumable")
                             {
                                 character.inventory.consumables[1] = TakeConsumable(_dsc.initialDatabase.items[itemNum].fields.Find(x => x.title == "Name").value);
-                                ArmorExist = true;
                                 if (count > 1)
                                 {
                                     for (int k = 0; k < count - 1; k++)
@@ -932,10 +931,9 @@ namespace MellaVia.Engine
                     if (DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString != "0x0000000000000000")
                         if (!string.IsNullOrEmpty(DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString))
                         {
-                            if (character.inventory.consumables[2].Name != "NullConsumable")
+                            if (character.inventory.consumables[2].Name == "NullConsumable")
                             {
                                 character.inventory.consumables[2] = TakeConsumable(_dsc.initialDatabase.items[itemNum].fields.Find(x => x.title == "Name").value);
-                                ArmorExist = true;
                                 if (count > 1)
                                 {
                                     for (int k = 0; k < count - 1; k++)
@@ -961,7 +959,7 @@ namespace MellaVia.Engine
                         {
                             // Backpack items are built by their item type, so weapons, armor and
                             // consumables keep their full stats.
-                            for (int k = 0; k < count - 1; k++)
+                            for (int k = 0; k < count; k++)
                             {
                                 character.inventory.backpack.Add(TakeItemByType(TakeItemLua(_dsc.initialDatabase.items[itemNum].fields.Find(x => x.title == "Name").value)));
                             }
@@ -1113,7 +1111,7 @@ namespace MellaVia.Engine
                 if (corpse.GreaseCount == 0)
                 {
                     corpse.isCorpsePartUsed[corpse.corpsepart.FindIndex(x => x.technicalName == corpsePart.technicalName)] = true;
-                    DialogueLua.SetItemField(corpse.Name, "isUsedPart_" + corpse.corpsepart.FindIndex(x => x.technicalName == corpsePart.technicalName), true);
+                    DialogueLua.SetItemField(corpse.Name, "isUsedPart" + (corpse.corpsepart.FindIndex(x => x.technicalName == corpsePart.technicalName) + 1), true);
                 }
 
 
@@ -1122,7 +1120,7 @@ namespace MellaVia.Engine
             {
                 // Parts other than the first are used up after a single application.
                 corpse.isCorpsePartUsed[corpse.corpsepart.FindIndex(x => x.technicalName == corpsePart.technicalName)] = true;
-                DialogueLua.SetItemField(corpse.Name, "isUsedPart_" + corpse.corpsepart.FindIndex(x => x.technicalName == corpsePart.technicalName), true);
+                DialogueLua.SetItemField(corpse.Name, "isUsedPart" + (corpse.corpsepart.FindIndex(x => x.technicalName == corpsePart.technicalName) + 1), true);
             }
             basement.sumCorpsePart.restore.Health = basement.sumCorpsePart.restore.Health + corpsePart.restore.Health;
             basement.sumCorpsePart.restore.Stamina = basement.sumCorpsePart.restore.Stamina + corpsePart.restore.Stamina;
@@ -1140,7 +1138,7 @@ namespace MellaVia.Engine
             {
                 basement.sumCorpsePart.max.Health = basement.sumCorpsePart.max.Health + corpsePart.max.Health;
                 character.max.Health = character.max.Health + corpsePart.max.Health;
-                SetCharacterHealth(character.Health + corpsePart.health);
+                SetCharacterHealth(-corpsePart.health);
                 _manUI.ChangeHealth(character.Health);
             }
 
@@ -1148,14 +1146,14 @@ namespace MellaVia.Engine
             {
                 basement.sumCorpsePart.max.Mental = basement.sumCorpsePart.max.Mental + corpsePart.max.Mental;
                 character.max.Mental = character.max.Mental + corpsePart.max.Mental;
-                SetCharacterSanity(character.Sanity + corpsePart.sanity);
+                SetCharacterSanity(corpsePart.sanity);
                 _manUI.ChangeSanity(character.Sanity);
             }
             if (corpsePart.max.Stamina != 0 || corpsePart.stamina != 0)
             {
                 basement.sumCorpsePart.max.Stamina = basement.sumCorpsePart.max.Stamina + corpsePart.max.Stamina;
                 character.max.Stamina = character.max.Stamina + corpsePart.max.Stamina;
-                SetCharacterStamina(character.Stamina + corpsePart.stamina);
+                SetCharacterStamina(corpsePart.stamina);
                 _manUI.ChangeStamina(character.Stamina);
             }
 
