@@ -49,10 +49,13 @@ namespace MellaVia.Engine
         }
 
         /// <summary>
-        /// The inventory issue adds the move into this cell.
+        /// Moves the dropped item from the cell it sits in to this one, then the inventory screen
+        /// is filled again.
         /// </summary>
         internal virtual void TakeItem(GameObject item)
         {
+            ManagerInventory.ChangePlace(item.transform.parent.GetComponent<Cell>(), this, item.GetComponent<ItemHandler>().item);
+            FindObjectOfType<ManagerAnatomy>().Fill();
         }
     }
 }

@@ -5,9 +5,10 @@ namespace MellaVia.Engine
 {
     /// <summary>
     /// Base of the item widgets: the item, the kind of cell it sits in, and its texts. Dropped on
-    /// a cell, the item is handed to that cell.
+    /// a cell, the item is handed to that cell. Hovered, it shows the item card; a corpse pressed
+    /// opens the corpse menu.
     /// </summary>
-    public class ItemHandler : MonoBehaviour, IBeginDragHandler, IEndDragHandler
+    public class ItemHandler : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler
     {
         public ItemLua item;
         public Cell.TypeOutfit typeOutfit;
@@ -48,6 +49,24 @@ namespace MellaVia.Engine
             if (cell != null)
             {
                 cell.TakeItem(gameObject);
+            }
+        }
+
+        public void OnPointerEnter(PointerEventData eventData)
+        {
+            FindObjectOfType<PopUpWindowItemLua>()?.Construct(item);
+        }
+
+        public void OnPointerExit(PointerEventData eventData)
+        {
+            FindObjectOfType<PopUpWindowItemLua>()?.HidePopupSkillStats();
+        }
+
+        public void OnPointerDown(PointerEventData eventData)
+        {
+            if (item is Corpse corpse)
+            {
+                FindObjectOfType<ManagerAnatomy>().corpseMenu.Construct(corpse);
             }
         }
     }

@@ -209,6 +209,7 @@ namespace MellaVia.Engine
         /// </summary>
         public void Construct(ItemLua _item)
         {
+            Container.gameObject.SetActive(true);
             Clear();
             Localize();
             SetPopUpWindowContent(_item);
