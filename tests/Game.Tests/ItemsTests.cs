@@ -1,0 +1,96 @@
+using MellaVia.Engine;
+using PixelCrushers.DialogueSystem;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Issue 10: items, the house upgrade and the corpse given by day-0 lines (Dawn → "Go to the
+    /// market." → Market, Clerk, Carpenter, Thief) and reloaded from Lua; seen on the inventory
+    /// panel (InventoryTab on the Diary page).
+    /// </summary>
+    public class ItemsTests : GameTest
+    {
+        static int Slot(string field, int slot)
+        {
+            return DialogueLua.GetActorField("Executioner", field + slot).AsInt;
+        }
+
+        string Inventory()
+        {
+            return Run("click InventoryTab", "show", "click InventoryTab");
+        }
+
+        [Fact]
+        public void NewGameLoadsTheStartingInventoryFromLua()
+        {
+            Run("click NewGame", "wait 6");
+            string shown = Inventory();
+            Assert.Contains("InvBackpack: Sword, Grease, Sealed letter\n", shown);
+            Assert.Contains("InvConsumable1: Bandage\n", shown);
+            Assert.Contains("InvConsumable2: Grease\n", shown);
+            Assert.Contains("InvBasement: Drowned man\n", shown);
+            Assert.Equal("NullArmor", PersistentSingleton<ManagerVariables>.Instance.character.inventory.armor.technicalName);
+        }
+
+        [Fact]
+        public void ChangeItemLineAddsToTheBackpackCountsInLuaAndTheTip()
+        {
+            Run("click NewGame", "wait 6", "choose 3");
+            string shown = Run("wait 1", "show");
+            Assert.Contains("Tip: Gambeson +1\nDagger +1\nBandage +2\n", shown);
+            Assert.Equal(1, Slot("InventoryitemCount_", 5));
+            Assert.Equal(3, Slot("InventoryitemCount_", 6));
+            Assert.Equal(5, Slot("InventoryitemPlace_", 9));
+            Assert.Contains("InvBackpack: Sword, Grease, Sealed letter, Gambeson, Dagger, Bandage, Bandage\n", Inventory());
+
+            Run("lua Variable[\"Character.Update\"] = true", "wait 1");
+            Assert.Contains("InvBackpack: Sword, Gambeson, Bandage, Bandage, Bandage, Grease, Sealed letter, Dagger\n", Inventory());
+        }
+
+        [Fact]
+        public void SetItemLineReplacesWhatWasHeldAndZeroTakesIt()
+        {
+            Run("click NewGame", "wait 6", "choose 3", "next");
+            Assert.Equal(1, Slot("InventoryitemCount_", 6));
+            Assert.Equal(3, Slot("InventoryitemPlace_", 6));
+            string shown = Inventory();
+            Assert.Contains("InvConsumable1: Bandage\n", shown);
+            Assert.DoesNotContain("Bandage, Bandage", shown);
+
+            Run("next", "next");
+            Assert.Equal(0, Slot("InventoryitemCount_", 5));
+            Run("lua Variable[\"Character.Update\"] = true", "wait 1");
+            Assert.Contains("InvBackpack: Sword, Grease, Sealed letter, Dagger\n", Inventory());
+        }
+
+        [Fact]
+        public void ScriptsReloadInventoryHouseAndBasementFromLua()
+        {
+            Run("click NewGame", "wait 6",
+                "lua Actor[\"Executioner\"].InventoryitemHave_9 = true; Actor[\"Executioner\"].InventoryitemCount_9 = 1; " +
+                "Actor[\"Executioner\"].InventoryitemPlace_9 = 2; Actor[\"Executioner\"].InventoryitemPlace_4 = 1; ChangeItems()",
+                "lua Item[\"House\"].HouseitemHave_1 = true; ChangeHouseUpgrade()",
+                "lua Item[\"Basement\"].BasementitemPushcart_1 = true; ChangeCorpses()");
+            string shown = Inventory();
+            Assert.Contains("InvMainWeapon: Sword\n", shown);
+            Assert.Contains("InvSecondWeapon: Dagger\n", shown);
+            Assert.Contains("InvHouse: Smokehouse\n", shown);
+            Assert.Contains("InvPushcart: Drowned man\n", shown);
+            Assert.DoesNotContain("InvBasement:", shown);
+        }
+
+        [Fact]
+        public void HouseUpgradeLineGrantsItAndItStaysAfterAReload()
+        {
+            Run("click NewGame", "wait 6");
+            Assert.DoesNotContain("InvHouse:", Inventory());
+            Run("choose 3", "next", "next");
+            Assert.Contains("InvHouse: Smokehouse\n", Inventory());
+            Assert.True(DialogueLua.GetItemField("House", "HouseitemHave_1").AsBool);
+
+            Run("lua ChangeHouseUpgrade()");
+            Assert.Contains("InvHouse: Smokehouse\n", Inventory());
+        }
+    }
+}
