@@ -81,15 +81,15 @@ namespace Game.Tests
         public void DraggedConsumableCountsInTheOddsLeavesTheInventoryAndGoes()
         {
             StartBattle();
-            string shown = Run("drag BattleConsumable0 BattleDragZone", "show");
+            string shown = Run("drag BattleConsumable2 BattleDragZone", "show");
             Assert.Contains("BattleStage1Success: 28%", shown);
             Assert.Contains("BattleStage1Fail: 58%", shown);
             Assert.Contains("BattleIntimidationOdds: 28ˆ", shown);
             Assert.False(DialogueLua.GetActorField(Hero, "InventoryitemHave_10").AsBool);
             Assert.Equal(0, DialogueLua.GetActorField(Hero, "InventoryitemCount_10").AsInt);
-            Assert.NotNull(GameObject.Find("BattleConsumable0"));
+            Assert.NotNull(GameObject.Find("BattleConsumable2"));
             Run("wait 2.5");
-            Assert.Null(GameObject.Find("BattleConsumable0"));
+            Assert.Null(GameObject.Find("BattleConsumable2"));
 
             Assert.Contains("BattleResultText: Success", PickStage(1, 0));
         }
@@ -107,7 +107,7 @@ namespace Game.Tests
         public void TriumphThenARetryRollsAgainstPenalisedOddsAndAcceptTakesTheLaterStage()
         {
             StartBattle();
-            Run("drag BattleConsumable0 BattleDragZone");
+            Run("drag BattleConsumable2 BattleDragZone");
             Assert.Contains("BattleResultText: Triumph", PickStage(1, 6));
             Run("click BattleRemind", "wait 1");
             string shown = PickStage(2, 0);
