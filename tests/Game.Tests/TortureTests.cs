@@ -9,7 +9,7 @@ namespace Game.Tests
         // The day-0 response that sends the thief (victim 1) to the chamber.
         string Enter()
         {
-            return Run("click NewGame", "choose 5", "show");
+            return Run("click NewGame", "choose 6", "show");
         }
 
         string Act(string row, params string[] choices)
