@@ -25,8 +25,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) go.SetActive(false);
-            foreach (GameObject go in objects.ToArray()) MarkDestroyed(go);
+            foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear();
             coroutines.Clear();
             pendingDestroys.Clear();
@@ -165,7 +164,11 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                if (go.activeInHierarchy) Propagate(go, false);
+                if (go.activeInHierarchy)
+                {
+                    go.SetActiveRaw(false);
+                    Propagate(go, false);
+                }
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                 MarkDestroyed(go);
             }
