@@ -1,4 +1,3 @@
-using System.Reflection;
 using MellaVia.Engine;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,12 +13,7 @@ namespace Example
         /// </summary>
         static partial void BuildCharacter(Transform scene, GameManager gameManager)
         {
-            void Set(object target, string field, object value) =>
-                target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-
-            GameObject panel = Add("CharacterScreen", _managerUI.transform);
-            panel.SetActive(false);
-            Button("CharacterButton", _managerUI.HealthText.transform.parent, () => panel.SetActive(!panel.activeSelf));
+            GameObject panel = Panel("CharacterScreen", _managerUI.transform, "CharacterButton", _managerUI.HealthText.transform.parent);
             ManagerAssistants managerAssistants = Add("ManagerAssistants", scene).AddComponent<ManagerAssistants>();
             GameObject prefabs = Add("CharacterPrefabs", scene);
             prefabs.SetActive(false);

@@ -17,9 +17,7 @@ namespace Example
         static partial void BuildInventory(Transform scene, GameManager gameManager)
         {
             Transform diary = _managerUI.Pages[(int)ManagerUI.MainPages.Diary].transform;
-            GameObject panel = Add("Inventory", diary);
-            panel.SetActive(false);
-            Button("InventoryTab", diary, () => panel.SetActive(!panel.activeSelf));
+            GameObject panel = Panel("Inventory", diary, "InventoryTab", diary);
 
             ManagerAnatomy anatomy = panel.AddComponent<ManagerAnatomy>();
             anatomy.cells = new List<Cell>();

@@ -1,4 +1,3 @@
-using System.Reflection;
 using DG.Tweening;
 using MellaVia.Engine;
 using MellaVia.Engine.Variables;
@@ -15,12 +14,7 @@ namespace Example
         /// </summary>
         static partial void BuildSkills(Transform scene, GameManager gameManager)
         {
-            void Set(object target, string field, object value) =>
-                target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-
-            GameObject panel = Add("SkillsScreen", _managerUI.transform);
-            panel.SetActive(false);
-            Button("SkillsButton", _managerUI.HealthText.transform.parent, () => panel.SetActive(!panel.activeSelf));
+            GameObject panel = Panel("SkillsScreen", _managerUI.transform, "SkillsButton", _managerUI.HealthText.transform.parent);
             CharacterSkillsScreenUI screen = panel.AddComponent<CharacterSkillsScreenUI>();
             foreach (string field in new[] { "ExperienceValue", "UILabelExperience" })
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using MellaVia.Engine;
 using PixelCrushers.DialogueSystem;
 using TMPro;
@@ -124,6 +125,21 @@ namespace Example
             TextMeshProUGUI component = Add(name, parent).AddComponent<TextMeshProUGUI>();
             component.text = text;
             return component;
+        }
+
+        /// <summary>A hidden panel, shown and hidden again by a button.</summary>
+        static GameObject Panel(string name, Transform parent, string buttonName, Transform buttonParent)
+        {
+            GameObject panel = Add(name, parent);
+            panel.SetActive(false);
+            Button(buttonName, buttonParent, () => panel.SetActive(!panel.activeSelf));
+            return panel;
+        }
+
+        /// <summary>A serialized field that the game's class keeps private, set as the scene file would.</summary>
+        static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
         static Button Button(string name, Transform parent, UnityAction onClick)
