@@ -28,7 +28,7 @@ namespace Example
             switch (parts[0])
             {
                 case "show": output = Show(); break;
-                case "click": Click(Find(arg)); break;
+                case "click": output = Click(Find(arg)); break;
                 case "set": Set(arg); break;
                 case "hover": Pointer<IPointerEnterHandler>(arg, (h, e) => h.OnPointerEnter(e)); break;
                 case "leave": Pointer<IPointerExitHandler>(arg, (h, e) => h.OnPointerExit(e)); break;
@@ -52,11 +52,15 @@ namespace Example
             return go;
         }
 
-        static void Click(GameObject go)
+        /// <summary>A pointer click: a button or toggle that is not interactable ignores it.</summary>
+        static string Click(GameObject go)
         {
             Toggle toggle = go.GetComponent<Toggle>();
+            Button button = go.GetComponent<Button>();
+            if (!(toggle != null ? toggle.interactable : button.interactable)) return go.name + " is not interactable\n";
             if (toggle != null) toggle.isOn = !toggle.isOn;
-            else go.GetComponent<Button>().onClick.Invoke();
+            else button.onClick.Invoke();
+            return "";
         }
 
         static void Set(string arg)

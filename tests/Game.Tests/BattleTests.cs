@@ -62,6 +62,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClicksOnLockedStagesAndButtonsDoNothing()
+        {
+            StartBattle();
+            Assert.Equal("BattleStage0 is not interactable\nBattleAccept is not interactable\n", Run("click BattleStage0", "click BattleAccept"));
+            Assert.DoesNotContain("BattleRoll:", Run("show"));
+            PickStage(3, 1);
+            Assert.Equal("BattleRemind is not interactable\n", Run("click BattleRemind"));
+        }
+
+        [Fact]
         public void AcceptAppliesTheStageResultAndStartsTheEndConversation()
         {
             StartBattle();
