@@ -97,6 +97,8 @@ namespace Example
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(text.gameObject.name + ": " + text.text);
             foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(text.gameObject.name + ": " + text.text);
+            foreach (Scrollbar bar in UnityEngine.Object.FindObjectsOfType<Scrollbar>())
+                sb.AppendLine(bar.gameObject.name + ": " + bar.value.ToString(CultureInfo.InvariantCulture));
             if (DialogueManager.IsConversationActive)
             {
                 sb.AppendLine("dialogue: " + DialogueManager.CurrentEntry.currentDialogueText);

@@ -11,8 +11,8 @@ namespace Example
         static PanelManager _panelManager;
 
         /// <summary>
-        /// The case journal: a panel of the Diary page opened by its tab, with the bookmark and
-        /// clue prefabs.
+        /// The case journal: a panel of the Diary page opened by its tab, with the clues scroll bar
+        /// and the bookmark and clue prefabs.
         /// </summary>
         static partial void BuildJournal(Transform scene, GameManager gameManager)
         {
@@ -37,6 +37,11 @@ namespace Example
             cases.CaseSuspect = Text("CaseSuspect", main);
             cases.UILabelClues = Text("UILabelClues", main);
             cases.ContainersClues = Add("Clues", main);
+            GameObject cluesBar = Add("CluesScrollbar", main);
+            Scrollbar scrollbar = cluesBar.AddComponent<Scrollbar>();
+            cases.CluesScrollbarUI = cluesBar.AddComponent<ScrollbarUI>();
+            Set(cases.CluesScrollbarUI, "_scrollbar", scrollbar);
+            cluesBar.AddComponent<ScrollbarGlitchCrutch>();
             cases.ContainerVerdict = Add("Verdict", main);
             cases.UILabelVerdict = Text("UILabelVerdict", cases.ContainerVerdict.transform);
             cases.VerdictSeal = Text("VerdictSeal", cases.ContainerVerdict.transform);

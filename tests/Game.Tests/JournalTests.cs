@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -48,6 +49,18 @@ namespace Game.Tests
             Assert.DoesNotContain("Flour", shown);
             Assert.True(GameObject.Find("CaseTab2").GetComponent<Animator>().GetBool("Selected"));
             Assert.True(GameObject.Find("CaseTab1").GetComponent<Animator>().GetBool("Default"));
+        }
+
+        [Fact]
+        public void TheCluesScrollBarIsAtTheTopOnEachCaseAndInteractableWhenShown()
+        {
+            Assert.Contains("CluesScrollbar: 1", Run("click NewGame", "click JournalTab", "show"));
+            Scrollbar bar = GameObject.Find("CluesScrollbar").GetComponent<Scrollbar>();
+            bar.value = 0.2f;
+            Assert.Contains("CluesScrollbar: 1", Run("click CaseTab2", "show"));
+            bar.interactable = false;
+            Run("click GlossaryTab", "click JournalTab");
+            Assert.True(bar.interactable);
         }
 
         [Fact]
