@@ -1,6 +1,7 @@
 // Stand-in for the Dialogue System's DialogueManager (not the real library): Lua observers and the running
 // conversation. The host shows and drives the conversation through CurrentEntry, CurrentResponses, Continue,
-// ChooseResponse and RunLua, and hears of each shown entry through EntryShown.
+// ChooseResponse and RunLua, and hears of each shown entry through EntryShown. A response menu left for
+// DisplaySettings.inputSettings.responseTimeout seconds of game time (0: no timeout) takes the first response.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace PixelCrushers.DialogueSystem
         private static DialogueSystemController controller;
         private static Conversation conversation;
         private static List<LuaWatchItem> watches = new List<LuaWatchItem>();
+        private static float shownAt;
 
         public static DisplaySettings DisplaySettings { get; private set; } = new DisplaySettings();
         public static IDialogueUI DialogueUI { get; } = new HostDialogueUI();
@@ -123,6 +125,12 @@ namespace PixelCrushers.DialogueSystem
             CheckWatches(LuaWatchFrequency.EveryDialogueEntry);
         }
 
+        internal static void CheckResponseTimeout()
+        {
+            var timeout = DisplaySettings.inputSettings.responseTimeout;
+            if (timeout > 0 && CurrentResponses.Count > 0 && UnityEngine.Time.time - shownAt >= timeout) ChooseResponse(0);
+        }
+
         private static DialogueEntry Entry(int id)
         {
             return conversation.dialogueEntries.Find(x => x.id == id);
@@ -138,6 +146,7 @@ namespace PixelCrushers.DialogueSystem
                 return;
             }
             EntryShown?.Invoke(entry);
+            shownAt = UnityEngine.Time.time;
             foreach (var command in Field.LookupValue(entry.fields, "Sequence").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
             {
                 RunSequencerCommand(command);

@@ -1,5 +1,5 @@
 // Stand-in for the Dialogue System's DialogueSystemController (not the real library): on Awake it loads
-// initialDatabase (or, when none is set, Resources "Database") into Lua afresh; each frame it checks the EveryUpdate watches.
+// initialDatabase (or, when none is set, Resources "Database") into Lua afresh; each frame it checks the EveryUpdate watches and the response timeout.
 using UnityEngine;
 
 namespace PixelCrushers.DialogueSystem
@@ -17,6 +17,7 @@ namespace PixelCrushers.DialogueSystem
         private void Update()
         {
             DialogueManager.CheckWatches(LuaWatchFrequency.EveryUpdate);
+            DialogueManager.CheckResponseTimeout();
         }
     }
 }

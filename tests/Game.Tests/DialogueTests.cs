@@ -1,4 +1,3 @@
-using PixelCrushers.DialogueSystem;
 using Xunit;
 
 namespace Game.Tests
@@ -6,14 +5,12 @@ namespace Game.Tests
     public class DialogueTests : GameTest
     {
         [Fact]
-        public void SetTimeoutInAnEntrySequenceSetsTheResponseTimeout()
+        public void SetTimeoutOnADayLineTakesTheFirstResponseInTimeAndSetTimeoutWithoutValueWaits()
         {
-            DialogueManager.StartConversation("Timeouts");
-            Assert.Contains("dialogue: Answer quickly.", Run("show"));
-            Assert.Equal(5f, DialogueManager.DisplaySettings.inputSettings.responseTimeout);
-
-            Assert.Contains("dialogue: Take your time.", Run("next", "show"));
-            Assert.Equal(0f, DialogueManager.DisplaySettings.inputSettings.responseTimeout);
+            Run("click StartDay1", "wait 5", "next");
+            Assert.Contains("dialogue: A messenger brings a letter", Run("wait 4", "show"));
+            Assert.Contains("dialogue: He shrugs and reads it out", Run("wait 2", "show"));
+            Assert.Contains("  2. Stay home.", Run("wait 10", "show"));
         }
     }
 }
