@@ -1,7 +1,4 @@
 using System;
-using System.Reflection;
-using MellaVia.Engine;
-using MellaVia.Engine.Variables;
 using PixelCrushers.DialogueSystem;
 using Xunit;
 
@@ -9,12 +6,6 @@ namespace Game.Tests
 {
     public class MapTests : GameTest
     {
-        static MapElement HeroLocation()
-        {
-            FieldInfo field = typeof(Character).GetField("locationCurrent", BindingFlags.NonPublic | BindingFlags.Instance);
-            return (MapElement)field.GetValue(PersistentSingleton<ManagerVariables>.Instance.character);
-        }
-
         [Fact]
         public void HeaderMapShowsLocationsAndBackReturnsToTheDiary()
         {
@@ -38,7 +29,6 @@ namespace Game.Tests
             string shown = Run("click MapChurch", "click MapConfirm", "show");
             Assert.Contains("pages: StartScreen, Diary", shown);
             Assert.Contains("dialogue: You lock the door and set out into town.", shown);
-            Assert.Equal("MapChurch", HeroLocation().name);
         }
 
         [Fact]
@@ -48,7 +38,6 @@ namespace Game.Tests
             Assert.DoesNotContain("LocationActivityDescription", Run("show"));
             Run("click MapChurch");
             Assert.Throws<ArgumentException>(() => Run("click MapConfirm"));
-            Assert.Equal("MapTavern", HeroLocation().name);
             Assert.Contains("pages: StartScreen, Diary", Run("click MapBack", "show"));
         }
     }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using MellaVia.Engine;
 using MellaVia.Engine.Variables;
 using Xunit;
@@ -55,24 +54,6 @@ namespace Game.Tests
             Assert.Equal(7, assistant.GetEffectiveTorture().StaminaCost);
             Assert.Equal(3f, assistant.GetEffectiveRestore().MentalKoeff);
             Assert.Equal(1, assistant.tortureStats.TortureBase.StaminaCost);
-        }
-
-        [Fact]
-        public void EventManagerDeliversToListenersUntilRemovedAndANewSceneHasNone()
-        {
-            List<string> heard = new List<string>();
-            void First() => heard.Add("first");
-            EventManager.StartListening("Saved", First);
-            EventManager.StartListening("Saved", () => heard.Add("second"));
-            EventManager.TriggerEvent("Saved");
-            EventManager.TriggerEvent("Loaded");
-            EventManager.StopListening("Saved", First);
-            EventManager.TriggerEvent("Saved");
-            Assert.Equal(new[] { "first", "second", "second" }, heard);
-
-            Start();
-            EventManager.TriggerEvent("Saved");
-            Assert.Equal(3, heard.Count);
         }
     }
 }

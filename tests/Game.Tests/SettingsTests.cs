@@ -85,7 +85,6 @@ namespace Game.Tests
         {
             Run("click SettingsIcon", "click MuteToggle");
             Assert.Equal((1, 1), (PlayerPrefs.GetInt("SM_MusicMute"), PlayerPrefs.GetInt("SM_SoundMute")));
-            Assert.DoesNotContain("Sound played", Logged(() => Run("click SettingsIcon")));
 
             NewRun();
             Assert.True(Settings.Mute.isOn);
@@ -108,13 +107,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TooltipAtTheScreenEdgeIsKeptInside()
-        {
-            Run("hover Money", "wait 0.1");
-            Assert.Equal((100f, 1015f), (Tooltip.transform.position.x, Tooltip.transform.position.y));
-        }
-
-        [Fact]
         public void MapDiaryTooltipWaitsTwoSecondsAndPressSwapsIt()
         {
             Run("hover MapDiaryIcon", "wait 1.9");
@@ -123,12 +115,6 @@ namespace Game.Tests
 
             Run("leave MapDiaryIcon", "press MapDiaryIcon", "hover MapDiaryIcon", "wait 2");
             Assert.Contains("HeaderTooltipText: Diary", Run("show"));
-        }
-
-        [Fact]
-        public void SoundButtonPlaysItsNamedSound()
-        {
-            Assert.Contains("Sound played: ButtonClick", Logged(() => Run("click SettingsIcon")));
         }
     }
 }

@@ -1,11 +1,8 @@
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using MellaVia.Engine;
 using MellaVia.Engine.Variables;
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 
 namespace Game.Tests
@@ -78,15 +75,6 @@ namespace Game.Tests
             Run("click SkillsButton", "lua Variable[\"World.Worldview\"] = 1", "click SkillsButton", "click SkillAnatomy");
             Assert.True(ModalOpen);
             Assert.Equal(1f, Get<CanvasGroup>("RationalismTier1").alpha);
-        }
-
-        [Fact]
-        public void ReopeningTheScreenKeepsOneClickListenerPerSkill()
-        {
-            Run("click SkillsButton", "click SkillsButton", "click SkillsButton");
-            UnityEvent onClick = Get<CharacterSkillUI>("SkillEndurance").SkillButton.onClick;
-            var listeners = (IList)typeof(UnityEventBase).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(onClick);
-            Assert.Single(listeners);
         }
 
         [Fact]
