@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's GameObject (not the real engine): name, tag, active state with
-// Awake/OnEnable/OnDisable on activation, components, lookups and SendMessage/BroadcastMessage.
+// Awake/OnEnable/OnDisable on activation, components, lookups and SendMessage.
 using System;
 using System.Collections.Generic;
 
@@ -113,13 +113,6 @@ namespace UnityEngine
         {
             foreach (Component c in components.ToArray())
                 EngineHost.Send(c, methodName);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, options);
-            foreach (Transform child in transform.children.ToArray())
-                child.gameObject.BroadcastMessage(methodName, options);
         }
 
         public static GameObject Find(string name)

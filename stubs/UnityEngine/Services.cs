@@ -24,11 +24,6 @@ namespace UnityEngine
             Log(message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.Error.WriteLine("[warning] " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.Error.WriteLine("[error] " + message);

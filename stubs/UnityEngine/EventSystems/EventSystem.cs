@@ -61,11 +61,6 @@ namespace UnityEngine.EventSystems
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler
-    {
-        void OnDrag(PointerEventData eventData);
-    }
-
     public interface IEndDragHandler
     {
         void OnEndDrag(PointerEventData eventData);
