@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using MellaVia.Engine;
 using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
@@ -93,6 +94,9 @@ namespace Example
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(text.gameObject.name + ": " + text.text);
             foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(text.gameObject.name + ": " + text.text);
+            foreach (Cell cell in UnityEngine.Object.FindObjectsOfType<Cell>())
+                sb.AppendLine(cell.gameObject.name + ":" + string.Concat(UnityEngine.Object.FindObjectsOfType<ItemHandler>()
+                    .Where(x => x.transform.parent == cell.transform).Select(x => " " + x.item.technicalName)));
             if (DialogueManager.IsConversationActive)
             {
                 sb.AppendLine("dialogue: " + DialogueManager.CurrentEntry.currentDialogueText);

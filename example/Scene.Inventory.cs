@@ -12,7 +12,7 @@ namespace Example
     {
         /// <summary>
         /// The inventory panel on the Diary page, shown and hidden by the InventoryTab button: one
-        /// cell and one label per place, the item card, the corpse menu and the item prefabs.
+        /// cell per place, the item card, the corpse menu and the item prefabs.
         /// </summary>
         static partial void BuildInventory(Transform scene, GameManager gameManager)
         {
@@ -21,7 +21,6 @@ namespace Example
 
             ManagerAnatomy anatomy = panel.AddComponent<ManagerAnatomy>();
             anatomy.cells = new List<Cell>();
-            anatomy.labels = new List<TextMeshProUGUI>();
             string[] names = { "Armor", "MainWeapon", "SecondWeapon", "Consumable1", "Consumable2", "Consumable3", "Backpack", "House", "Basement", "Pushcart" };
             Cell.TypeOutfit[] places =
             {
@@ -33,7 +32,6 @@ namespace Example
                 Cell cell = Add(names[i] + "Cell", panel.transform).AddComponent<Cell>();
                 cell.typeOutfit = places[i];
                 anatomy.cells.Add(cell);
-                anatomy.labels.Add(Text("Inv" + names[i], panel.transform));
             }
 
             GameObject prefabs = Add("InventoryPrefabs", scene);

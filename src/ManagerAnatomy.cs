@@ -1,18 +1,16 @@
 using System.Collections.Generic;
 using BelvoVia.Engine;
 using MellaVia.Engine;
-using TMPro;
 using UnityEngine;
 
 /// <summary>
 /// The inventory screen: the hero's places, the backpack, the house, the basement and the
 /// push-cart as cells. While shown, the cells hold one item widget per item the hero has, filled
-/// again after each rebuild of the hero ("InventoryAdded"); labels[i] lists the names in cells[i].
+/// again after each rebuild of the hero ("InventoryAdded").
 /// </summary>
 public class ManagerAnatomy : MonoBehaviour
 {
     public List<Cell> cells;
-    public List<TextMeshProUGUI> labels;
     public InventoryItemHandler itemPrefab;
     public HouseItemHandler houseItemPrefab;
     public InventoryCorpseMenu corpseMenu;
@@ -41,7 +39,6 @@ public class ManagerAnatomy : MonoBehaviour
                 Destroy(cells[i].transform.GetChild(k).gameObject);
             }
             cells[i].BusySet(false);
-            labels[i].text = string.Empty;
         }
 
         var manVar = PersistentSingleton<ManagerVariables>.Instance;
@@ -85,7 +82,5 @@ public class ManagerAnatomy : MonoBehaviour
             handler = widget;
         }
         handler.gameObject.name = item.technicalName;
-        string name = LocalizationService.Instance.GetTextByKey("Items_" + item.technicalName + "_Name");
-        labels[index].text += labels[index].text == string.Empty ? name : ", " + name;
     }
 }

@@ -20,8 +20,8 @@ namespace Game.Tests
         {
             Run("click NewGame", "wait 6", "click InventoryTab", "drag Sword MainWeaponCell");
             string shown = Run("show");
-            Assert.Contains("InvMainWeapon: Sword\n", shown);
-            Assert.DoesNotContain("InvBackpack: Sword", shown);
+            Assert.Contains("MainWeaponCell: Sword\n", shown);
+            Assert.DoesNotContain("BackpackCell: Sword", shown);
             Assert.Equal(1, DialogueLua.GetActorField("Executioner", "InventoryitemPlace_4").AsInt);
             Assert.Equal(3, Variables.character.inventory.weaponMain.battle.physicMeleeAttack);
             Assert.Equal(2, Variables.character.inventory.weaponMain.torture.VictimHealthInstantDamage);
@@ -29,13 +29,13 @@ namespace Game.Tests
             Run("drag Sword BackpackCell");
             Assert.Equal(5, DialogueLua.GetActorField("Executioner", "InventoryitemPlace_4").AsInt);
             Assert.Equal("NullWeapon", Variables.character.inventory.weaponMain.technicalName);
-            Assert.Contains("InvBackpack: Grease, Sealed letter, Sword\n", Run("show"));
+            Assert.Contains("BackpackCell: Grease SealedLetter Sword\n", Run("show"));
 
             Run("drag DrownedMan PushcartCell");
-            Assert.Contains("InvPushcart: Drowned man\n", Run("show"));
+            Assert.Contains("PushcartCell: DrownedMan\n", Run("show"));
             Assert.True(DialogueLua.GetItemField("Basement", "BasementitemPushcart_1").AsBool);
             Run("drag DrownedMan BasementCell");
-            Assert.Contains("InvBasement: Drowned man\n", Run("show"));
+            Assert.Contains("BasementCell: DrownedMan\n", Run("show"));
             Assert.False(DialogueLua.GetItemField("Basement", "BasementitemPushcart_1").AsBool);
         }
 
@@ -64,7 +64,7 @@ namespace Game.Tests
             string shown = Run("show");
             Assert.Contains("Stamina: 70\n", shown);
             Assert.Contains("CorpseGrease: Grease left: 0\nCorpsePart1Name: Fat (used)\n", shown);
-            Assert.Contains("InvBackpack: Sword, Grease, Sealed letter, Grease, Grease\n", shown);
+            Assert.Contains("BackpackCell: Sword Grease SealedLetter Grease Grease\n", shown);
             Assert.Equal(10, Variables.basement.sumCorpsePart.max.Stamina);
             Assert.Equal(110, Variables.character.max.Stamina);
 

@@ -26,10 +26,10 @@ namespace Game.Tests
         {
             Run("click NewGame", "wait 6");
             string shown = Inventory();
-            Assert.Contains("InvBackpack: Sword, Grease, Sealed letter\n", shown);
-            Assert.Contains("InvConsumable1: Bandage\n", shown);
-            Assert.Contains("InvConsumable2: Grease\n", shown);
-            Assert.Contains("InvBasement: Drowned man\n", shown);
+            Assert.Contains("BackpackCell: Sword Grease SealedLetter\n", shown);
+            Assert.Contains("Consumable1Cell: Bandage\n", shown);
+            Assert.Contains("Consumable2Cell: Grease\n", shown);
+            Assert.Contains("BasementCell: DrownedMan\n", shown);
             Assert.Equal("NullArmor", PersistentSingleton<ManagerVariables>.Instance.character.inventory.armor.technicalName);
         }
 
@@ -42,10 +42,10 @@ namespace Game.Tests
             Assert.Equal(1, Slot("InventoryitemCount_", 5));
             Assert.Equal(3, Slot("InventoryitemCount_", 6));
             Assert.Equal(5, Slot("InventoryitemPlace_", 9));
-            Assert.Contains("InvBackpack: Sword, Grease, Sealed letter, Gambeson, Dagger, Bandage, Bandage\n", Inventory());
+            Assert.Contains("BackpackCell: Sword Grease SealedLetter Gambeson Dagger Bandage Bandage\n", Inventory());
 
             Run("lua Variable[\"Character.Update\"] = true", "wait 1");
-            Assert.Contains("InvBackpack: Sword, Gambeson, Bandage, Bandage, Bandage, Grease, Sealed letter, Dagger\n", Inventory());
+            Assert.Contains("BackpackCell: Sword Gambeson Bandage Bandage Bandage Grease SealedLetter Dagger\n", Inventory());
         }
 
         [Fact]
@@ -55,13 +55,13 @@ namespace Game.Tests
             Assert.Equal(1, Slot("InventoryitemCount_", 6));
             Assert.Equal(3, Slot("InventoryitemPlace_", 6));
             string shown = Inventory();
-            Assert.Contains("InvConsumable1: Bandage\n", shown);
-            Assert.DoesNotContain("Bandage, Bandage", shown);
+            Assert.Contains("Consumable1Cell: Bandage\n", shown);
+            Assert.DoesNotContain("Bandage Bandage", shown);
 
             Run("next", "next");
             Assert.Equal(0, Slot("InventoryitemCount_", 5));
             Run("lua Variable[\"Character.Update\"] = true", "wait 1");
-            Assert.Contains("InvBackpack: Sword, Grease, Sealed letter, Dagger\n", Inventory());
+            Assert.Contains("BackpackCell: Sword Grease SealedLetter Dagger\n", Inventory());
         }
 
         [Fact]
@@ -73,24 +73,24 @@ namespace Game.Tests
                 "lua Item[\"House\"].HouseitemHave_1 = true; ChangeHouseUpgrade()",
                 "lua Item[\"Basement\"].BasementitemPushcart_1 = true; ChangeCorpses()");
             string shown = Inventory();
-            Assert.Contains("InvMainWeapon: Sword\n", shown);
-            Assert.Contains("InvSecondWeapon: Dagger\n", shown);
-            Assert.Contains("InvHouse: Smokehouse\n", shown);
-            Assert.Contains("InvPushcart: Drowned man\n", shown);
-            Assert.DoesNotContain("InvBasement:", shown);
+            Assert.Contains("MainWeaponCell: Sword\n", shown);
+            Assert.Contains("SecondWeaponCell: Dagger\n", shown);
+            Assert.Contains("HouseCell: Smokehouse\n", shown);
+            Assert.Contains("PushcartCell: DrownedMan\n", shown);
+            Assert.Contains("BasementCell:\n", shown);
         }
 
         [Fact]
         public void HouseUpgradeLineGrantsItAndItStaysAfterAReload()
         {
             Run("click NewGame", "wait 6");
-            Assert.DoesNotContain("InvHouse:", Inventory());
+            Assert.Contains("HouseCell:\n", Inventory());
             Run("choose 5", "next", "next");
-            Assert.Contains("InvHouse: Smokehouse\n", Inventory());
+            Assert.Contains("HouseCell: Smokehouse\n", Inventory());
             Assert.True(DialogueLua.GetItemField("House", "HouseitemHave_1").AsBool);
 
             Run("lua ChangeHouseUpgrade()");
-            Assert.Contains("InvHouse: Smokehouse\n", Inventory());
+            Assert.Contains("HouseCell: Smokehouse\n", Inventory());
         }
     }
 }
