@@ -39,6 +39,17 @@ namespace MellaVia.Engine
         public TextMeshProUGUI TipText;
         public TextMeshProUGUI LieText;
 
+        public TortureSelect TortureSelectPrefab;
+        public Transform TortureRows;
+        public TorturePopUpWindow TorturePopUp;
+        public TorturePopUpWindowDeath TorturePopUpDeath;
+        public TextMeshProUGUI VictimMentalText;
+        public TextMeshProUGUI VictimPhysicText;
+        public TextMeshProUGUI VictimTimeText;
+        private TortureChamberManager _tcm;
+        private List<TortureSelect> _tortureRows = new List<TortureSelect>();
+        private int _tortureActionId;
+
         public void Switcher(MainPages page)
         {
             for (int i = 0; i < Pages.Length; i++)
@@ -122,17 +133,6 @@ namespace MellaVia.Engine
         {
             LieText.text = text;
         }
-
-        public TortureSelect TortureSelectPrefab;
-        public Transform TortureRows;
-        public TorturePopUpWindow TorturePopUp;
-        public TorturePopUpWindowDeath TorturePopUpDeath;
-        public TextMeshProUGUI VictimMentalText;
-        public TextMeshProUGUI VictimPhysicText;
-        public TextMeshProUGUI VictimTimeText;
-        private TortureChamberManager _tcm;
-        private List<TortureSelect> _tortureRows = new List<TortureSelect>();
-        private int _tortureActionId;
 
         private void Awake()
         {
