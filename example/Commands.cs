@@ -102,7 +102,7 @@ namespace Example
                 sb.AppendLine("dialogue: " + DialogueManager.CurrentEntry.currentDialogueText);
                 List<DialogueEntry> responses = DialogueManager.CurrentResponses;
                 for (int i = 0; i < responses.Count; i++)
-                                    {
+                {
                     string text = responses[i].currentMenuText;
                     sb.AppendLine("  " + (i + 1) + ". " + (text == "" ? responses[i].currentDialogueText : text));
                 }

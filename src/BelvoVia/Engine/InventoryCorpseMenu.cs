@@ -16,7 +16,7 @@ namespace BelvoVia.Engine
         public TextMeshProUGUI action;
         public TextMeshProUGUI info;
         public TextMeshProUGUI[] buttons;
-
+        
         private Corpse _corpse;
 
         public void Construct(Corpse corpse)

@@ -1,6 +1,8 @@
 namespace MellaVia.Engine
 {
-    // The database field TypeItem holds the 1-based position here: 1 Corpse ... 6 Quest.
+    /// <summary>
+    /// The database field TypeItem holds the 1-based position here: 1 Corpse ... 6 Quest.
+    /// </summary>
     public enum ItemType
     {
         Corpse,

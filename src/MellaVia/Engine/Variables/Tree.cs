@@ -1,6 +1,8 @@
 namespace MellaVia.Engine.Variables
 {
-    // The database field Tree holds the 0-based position here: 0 Neutral ... 6 Sociopathy.
+    /// <summary>
+    /// The database field Tree holds the 0-based position here: 0 Neutral ... 6 Sociopathy.
+    /// </summary>
     public enum Tree
     {
         Neutral,
