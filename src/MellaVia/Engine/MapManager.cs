@@ -4,7 +4,7 @@ namespace MellaVia.Engine
 {
     /// <summary>
     /// The map page: shown for a look (left with the back button), or for travel (left by
-    /// confirming a chosen location, which becomes the hero's current location).
+    /// confirming a chosen location).
     /// </summary>
     public class MapManager : MonoBehaviour
     {
@@ -14,8 +14,6 @@ namespace MellaVia.Engine
         /// </summary>
         public GameObject ConfirmButton;
         public GameObject BackButton;
-
-        private MapElement _chosen;
 
         public void MapJustShow()
         {
@@ -36,13 +34,11 @@ namespace MellaVia.Engine
 
         public void ChooseLocation(MapElement location)
         {
-            _chosen = location;
             LocationDescription.DisplayLocationDescription(PersistentSingleton<LocalizationService>.Instance.GetTextByKey(location.DescriptionKey), location.TimeCost);
         }
 
         public void ConfirmTravel()
         {
-            PersistentSingleton<ManagerVariables>.Instance.character.locationCurrent = _chosen;
             EventManager.TriggerEvent("MapStopped");
         }
     }
