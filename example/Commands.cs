@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using MellaVia.Engine;
 using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
@@ -99,12 +100,15 @@ namespace Example
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(text.gameObject.name + ": " + text.text);
             foreach (Scrollbar bar in UnityEngine.Object.FindObjectsOfType<Scrollbar>())
                 sb.AppendLine(bar.gameObject.name + ": " + bar.value.ToString(CultureInfo.InvariantCulture));
+            foreach (Cell cell in UnityEngine.Object.FindObjectsOfType<Cell>())
+                sb.AppendLine(cell.gameObject.name + ":" + string.Concat(UnityEngine.Object.FindObjectsOfType<ItemHandler>()
+                    .Where(x => x.transform.parent == cell.transform).Select(x => " " + x.item.technicalName)));
             if (DialogueManager.IsConversationActive)
             {
                 sb.AppendLine("dialogue: " + DialogueManager.CurrentEntry.currentDialogueText);
                 List<DialogueEntry> responses = DialogueManager.CurrentResponses;
                 for (int i = 0; i < responses.Count; i++)
-                                    {
+                {
                     string text = responses[i].currentMenuText;
                     sb.AppendLine("  " + (i + 1) + ". " + (text == "" ? responses[i].currentDialogueText : text));
                 }
