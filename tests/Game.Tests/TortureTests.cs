@@ -156,5 +156,20 @@ namespace Game.Tests
             // 10 instant + 5 over time for each of the 2 time units.
             Assert.Contains("VictimPhysic: 50", Act("TortureRow3"));
         }
+
+        [Fact]
+        public void TheStoredEffectHurtsOtherActionsUntilItsTimeEnds()
+        {
+            Enter();
+            Act("TortureRow3");
+            // Hot iron's 5 over time on a Beating: 70 - 20 - 5.
+            Assert.Contains("VictimPhysic: 45", Act("TortureRow2"));
+            Act("TortureRow1");
+            Assert.Contains("VictimPhysic: 35", Act("TortureRow1"));
+            // Its 3 time units are over; a new Hot iron adds a new effect.
+            Assert.Contains("VictimPhysic: 35", Act("TortureRow1"));
+            Act("TortureRow3");
+            Assert.Contains("VictimPhysic: 20", Act("TortureRow1"));
+        }
     }
 }

@@ -548,7 +548,7 @@ namespace MellaVia.Engine
                 if (actions[id].DOTtime > 0)
                 {
                     // Only one effect is tracked, and a new one is accepted only when none is
-                    // running. Nothing shown sets Finish or counts timeToEnd down.
+                    // running.
                     if (nowDoTInfo.state == TortureChamberManager.DOTinfo.State.Uninit || nowDoTInfo.state == TortureChamberManager.DOTinfo.State.Finish)
                     {
                         nowDoTInfo = new TortureChamberManager.DOTinfo();
@@ -564,13 +564,19 @@ namespace MellaVia.Engine
             {
                 if (nowDoTInfo.health != 0)
                 {
-                    // While an effect runs, the amount uses the current action's physicOTResult
-                    // and is scaled by its actual time.
-                    physReaction += -Mathf.RoundToInt(((actions[id].physicOTResult + _sum.VictimHealthDamageOverTime)) * _sum.VictimHealthDamageOverTimeKoeff) * this.GetActualActionTime(id);
+                    // While an effect runs, the amount uses the stored effect's health and is
+                    // scaled by the current action's actual time.
+                    physReaction += -Mathf.RoundToInt(((nowDoTInfo.health + _sum.VictimHealthDamageOverTime)) * _sum.VictimHealthDamageOverTimeKoeff) * this.GetActualActionTime(id);
                 }
                 if (nowDoTInfo.mental != 0)
                 {
-                    mentalReaction += -Mathf.RoundToInt(((actions[id].mentalOTResult + _sum.VictimMentalDamageOverTime)) * _sum.VictimMentalDamageOverTimeKoeff) * this.GetActualActionTime(id);
+                    mentalReaction += -Mathf.RoundToInt(((nowDoTInfo.mental + _sum.VictimMentalDamageOverTime)) * _sum.VictimMentalDamageOverTimeKoeff) * this.GetActualActionTime(id);
+                }
+                // The effect counts down by the action's actual time and ends at 0.
+                nowDoTInfo.timeToEnd -= this.GetActualActionTime(id);
+                if (nowDoTInfo.timeToEnd <= 0)
+                {
+                    nowDoTInfo.state = TortureChamberManager.DOTinfo.State.Finish;
                 }
             }
 
