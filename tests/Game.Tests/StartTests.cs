@@ -59,6 +59,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StaminaBelowZeroFromAnEntryScriptTakesHalfTheOverflowFromHealth()
+        {
+            string shown = Run("click NewGame", "lua Variable['Character.Health'] = 50; Variable['Character.Stamina'] = 60",
+                "lua Variable['Character.Stamina'] = -70", "show");
+            Assert.Contains("Stamina: 0", shown);
+            Assert.Contains("Health: 15", shown);
+        }
+
+        [Fact]
         public void GameOverFromAnEntryScriptIsReportedOnce()
         {
             string logged = Logged("click NewGame", "lua Variable['World.GameOver'] = 3");

@@ -1706,17 +1706,17 @@ namespace MellaVia.Engine
         void OnStaminaChanged(LuaWatchItem luaWatchItem, Lua.Result newValue)
         {
             int helper = 0;
-            // Lowering stamina to or below 0 through Lua takes this branch. Stamina is clamped to
-            // 0 and half of the difference is moved onto health.
-            if (character.Stamina - -newValue.AsInt < 0)
+            // Lowering stamina below 0 through Lua takes this branch. Stamina is clamped to 0 and
+            // half of the overflow is taken from health.
+            if (newValue.AsInt < 0)
             {
-                helper = newValue.AsInt - character.Stamina;
-                // Integer halving truncates toward zero. A difference of -7 becomes -3.
+                helper = newValue.AsInt;
+                // Integer halving truncates toward zero. An overflow of -7 takes 3.
                 helper /= 2;
                 character.Stamina = 0;
                 _historyByOneDialogueFragment.stamina += -character.Stamina;
-                _historyByOneDialogueFragment.health += -helper;
-                character.Health -= helper;
+                _historyByOneDialogueFragment.health += helper;
+                character.Health += helper;
 
                 _manUI.ChangeStamina(0);
                 _manUI.ChangeHealth(character.Health);
