@@ -34,6 +34,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLastSlotIsLoadedAndWritten()
+        {
+            Run("click NewGame", "wait 6");
+            Assert.Contains("InvConsumable3: Liquor\n", Inventory());
+            Run("click InventoryTab", "drag liquor BackpackCell");
+            Assert.Equal(5, Slot("InventoryitemPlace_", 10));
+        }
+
+        [Fact]
         public void ChangeItemLineAddsToTheBackpackCountsInLuaAndTheTip()
         {
             Run("click NewGame", "wait 6", "choose 5");

@@ -773,7 +773,7 @@ namespace MellaVia.Engine
             }
 
             int count = -1;
-            for (int i = 1; i < DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
             {
                 int itemNum = _dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString));
                 // Slots whose Articy Id matches no database item are skipped, which also covers
@@ -1000,7 +1000,7 @@ namespace MellaVia.Engine
             bool ItemInInventory = false;
             int itemCount = 0;
             int itemCountOnResult = 0;
-            for (int i = 1; i < DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString == DialogueLua.GetItemField(item.Name, "Articy Id").AsString)
                 {
@@ -1044,7 +1044,7 @@ namespace MellaVia.Engine
             bool ItemInInventory = false;
             int itemCount = 0;
             int itemCountOnResult = 0;
-            for (int i = 1; i < DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString == DialogueLua.GetItemField(item.Name, "Articy Id").AsString)
                 {
