@@ -53,8 +53,12 @@ namespace Game.Tests
             Assert.Equal(5, Slot("InventoryitemPlace_", 9));
             Assert.Contains("InvBackpack: Sword, Grease, Sealed letter, Gambeson, Dagger, Bandage, Bandage\n", Inventory());
 
+            // The worn bandage keeps its place; the two new ones stay in the backpack.
+            Assert.Equal(3, Slot("InventoryitemPlace_", 6));
             Run("lua Variable[\"Character.Update\"] = true", "wait 1");
-            Assert.Contains("InvBackpack: Sword, Gambeson, Bandage, Bandage, Bandage, Grease, Sealed letter, Dagger\n", Inventory());
+            shown = Inventory();
+            Assert.Contains("InvConsumable1: Bandage\n", shown);
+            Assert.Contains("InvBackpack: Sword, Gambeson, Bandage, Bandage, Grease, Sealed letter, Dagger\n", shown);
         }
 
         [Fact]

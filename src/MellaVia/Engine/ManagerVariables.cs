@@ -1037,7 +1037,8 @@ namespace MellaVia.Engine
 
         /// <summary>
         /// Like SetItemInBackpack, except that a slot that still has items is put in the place
-        /// given by typeOutfit. A slot that drops to zero goes back to place 5.
+        /// given by typeOutfit; more of a held item for the backpack keeps its place, so a worn
+        /// one stays worn. A slot that drops to zero goes back to place 5.
         /// </summary>
         public void SetItemInInventory(ItemLua item, int value, Cell.TypeOutfit typeOutfit, bool addToHistory = true)
         {
@@ -1054,7 +1055,8 @@ namespace MellaVia.Engine
                     DebugLogging.LogError("SetItemTo " + typeOutfit.ToString() + " - " + item.technicalName);
                     if (itemCountOnResult > 0)
                     {
-                        DialogueLua.SetActorField(ManName, "InventoryitemPlace_" + i, Cell.TypeOutfitToArticy(typeOutfit));
+                        if (typeOutfit != Cell.TypeOutfit.Inventory || itemCount == 0)
+                            DialogueLua.SetActorField(ManName, "InventoryitemPlace_" + i, Cell.TypeOutfitToArticy(typeOutfit));
                         DialogueLua.SetActorField(ManName, "InventoryitemHave_" + i, true);
                     }
                     else
