@@ -40,6 +40,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACellTakesOnlyWhatFitsAndABusyWornPlaceNothing()
+        {
+            Run("click NewGame", "wait 6", "click InventoryTab", "drag Sword ArmorCell", "drag SealedLetter HouseCell",
+                "drag DrownedMan BackpackCell", "drag Grease Consumable3Cell");
+            string shown = Run("show");
+            Assert.DoesNotContain("InvArmor:", shown);
+            Assert.Contains("InvConsumable2: Grease\nInvConsumable3: Liquor\nInvBackpack: Sword, Grease, Sealed letter\nInvBasement: Drowned man\n", shown);
+        }
+
+        [Fact]
         public void HoverShowsTheItemCardAgainAfterLeave()
         {
             Run("click NewGame", "wait 6", "click InventoryTab", "hover Sword");
