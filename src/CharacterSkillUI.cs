@@ -127,13 +127,14 @@ using UnityEngine.EventSystems;
             if (SkillButton == null) {
                 SkillButton = GetComponent <Button>();
             }
+            if (SkillButton != null) { SkillButton.onClick.RemoveAllListeners(); }
 
             // Only setup the action if the button exists and the skill should be displayed
             if (SkillButton != null && CheckIfCharacterStatesAllow() == true) {
 
-                // The listener is added only if the worldview scores allow it at this moment, so a
-                // skill locked during Initiliaze stays unclickable until it is called again.
-                SkillButton.onClick.RemoveAllListeners();
+                // The listener is added only if the worldview scores allow it at this moment (any
+                // earlier one is removed above), so a skill locked during Initiliaze stays
+                // unclickable until it is called again.
                 SkillButton.onClick.AddListener(delegate { LearnSkill(); });
             }
             Construct();

@@ -81,6 +81,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASkillLockedAgainDoesNothingWhenClicked()
+        {
+            Run("lua Variable[\"World.Worldview\"] = 1", "click SkillsButton", "click SkillsButton",
+                "lua Variable[\"World.Worldview\"] = 0", "click SkillsButton", "click SkillAnatomy");
+            Assert.False(ModalOpen);
+        }
+
+        [Fact]
         public void ReopeningTheScreenKeepsOneClickListenerPerSkill()
         {
             Run("click SkillsButton", "click SkillsButton", "click SkillsButton");
