@@ -60,8 +60,12 @@ namespace Game.Tests
 
             Run("leave Sword");
             Assert.DoesNotContain("ItemCard", Run("show"));
-            Run("hover Grease");
-            Assert.Contains("ItemCardName: Grease\n", Run("show"));
+            // The liquor's card: labelled rows, and no neutral factor shown as a row.
+            Run("hover liquor");
+            shown = Run("show");
+            Assert.Contains("ItemCardName: Liquor\n", shown);
+            Assert.Contains("StatName: Intimidation\nStatValue: 40\nStatName: Melee attack\nStatValue: 30\nStatName: Weapon attack\nStatValue: 20\n", shown);
+            Assert.DoesNotContain("StatValue: 0\n", shown);
         }
 
         [Fact]
