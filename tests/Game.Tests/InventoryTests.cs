@@ -40,6 +40,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACellTakesOnlyWhatFitsAndABusyWornPlaceNothing()
+        {
+            Run("click NewGame", "wait 6", "click InventoryTab", "drag Sword ArmorCell", "drag SealedLetter HouseCell",
+                "drag DrownedMan BackpackCell", "drag Grease Consumable3Cell");
+            string shown = Run("show");
+            Assert.Contains("ArmorCell:\n", shown);
+            Assert.Contains("Consumable2Cell: Grease\nConsumable3Cell: liquor\nBackpackCell: Sword Grease SealedLetter\nHouseCell:\nBasementCell: DrownedMan\n", shown);
+        }
+
+        [Fact]
         public void HoverShowsTheItemCardAgainAfterLeave()
         {
             Run("click NewGame", "wait 6", "click InventoryTab", "hover Sword");
@@ -50,8 +60,12 @@ namespace Game.Tests
 
             Run("leave Sword");
             Assert.DoesNotContain("ItemCard", Run("show"));
-            Run("hover Grease");
-            Assert.Contains("ItemCardName: Grease\n", Run("show"));
+            // The liquor's card: labelled rows, and no neutral factor shown as a row.
+            Run("hover liquor");
+            shown = Run("show");
+            Assert.Contains("ItemCardName: Liquor\n", shown);
+            Assert.Contains("StatName: Intimidation\nStatValue: 40\nStatName: Melee attack\nStatValue: 30\nStatName: Weapon attack\nStatValue: 20\n", shown);
+            Assert.DoesNotContain("StatValue: 0\n", shown);
         }
 
         [Fact]

@@ -34,6 +34,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLastSlotIsLoadedAndWritten()
+        {
+            Run("click NewGame", "wait 6");
+            Assert.Contains("Consumable3Cell: liquor\n", Inventory());
+            Run("click InventoryTab", "drag liquor BackpackCell");
+            Assert.Equal(5, Slot("InventoryitemPlace_", 10));
+        }
+
+        [Fact]
         public void ChangeItemLineAddsToTheBackpackCountsInLuaAndTheTip()
         {
             Run("click NewGame", "wait 6", "choose 5");
@@ -44,8 +53,12 @@ namespace Game.Tests
             Assert.Equal(5, Slot("InventoryitemPlace_", 9));
             Assert.Contains("BackpackCell: Sword Grease SealedLetter Gambeson Dagger Bandage Bandage\n", Inventory());
 
+            // The worn bandage keeps its place; the two new ones stay in the backpack.
+            Assert.Equal(3, Slot("InventoryitemPlace_", 6));
             Run("lua Variable[\"Character.Update\"] = true", "wait 1");
-            Assert.Contains("BackpackCell: Sword Gambeson Bandage Bandage Bandage Grease SealedLetter Dagger\n", Inventory());
+            shown = Inventory();
+            Assert.Contains("Consumable1Cell: Bandage\n", shown);
+            Assert.Contains("BackpackCell: Sword Gambeson Bandage Bandage Grease SealedLetter Dagger\n", shown);
         }
 
         [Fact]

@@ -78,6 +78,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASkillLockedAgainDoesNothingWhenClicked()
+        {
+            Run("lua Variable[\"World.Worldview\"] = 1", "click SkillsButton", "click SkillsButton",
+                "lua Variable[\"World.Worldview\"] = 0", "click SkillsButton", "click SkillAnatomy");
+            Assert.False(ModalOpen);
+        }
+
+        [Fact]
         public void SkillsFollowTheWorldAxesAndTheirBonusesWithThem()
         {
             Assert.Contains("Sanity: 77", Run("click NewGame", "choose 2", "show"));

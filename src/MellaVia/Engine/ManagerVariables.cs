@@ -773,7 +773,7 @@ namespace MellaVia.Engine
             }
 
             int count = -1;
-            for (int i = 1; i < DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
             {
                 int itemNum = _dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString));
                 // Slots whose Articy Id matches no database item are skipped, which also covers
@@ -1000,7 +1000,7 @@ namespace MellaVia.Engine
             bool ItemInInventory = false;
             int itemCount = 0;
             int itemCountOnResult = 0;
-            for (int i = 1; i < DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString == DialogueLua.GetItemField(item.Name, "Articy Id").AsString)
                 {
@@ -1037,14 +1037,15 @@ namespace MellaVia.Engine
 
         /// <summary>
         /// Like SetItemInBackpack, except that a slot that still has items is put in the place
-        /// given by typeOutfit. A slot that drops to zero goes back to place 5.
+        /// given by typeOutfit; more of a held item for the backpack keeps its place, so a worn
+        /// one stays worn. A slot that drops to zero goes back to place 5.
         /// </summary>
         public void SetItemInInventory(ItemLua item, int value, Cell.TypeOutfit typeOutfit, bool addToHistory = true)
         {
             bool ItemInInventory = false;
             int itemCount = 0;
             int itemCountOnResult = 0;
-            for (int i = 1; i < DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetActorField(ManName, "InventoryAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetActorField(ManName, "InventoryitemSlot_" + i).AsString == DialogueLua.GetItemField(item.Name, "Articy Id").AsString)
                 {
@@ -1054,7 +1055,8 @@ namespace MellaVia.Engine
                     DebugLogging.LogError("SetItemTo " + typeOutfit.ToString() + " - " + item.technicalName);
                     if (itemCountOnResult > 0)
                     {
-                        DialogueLua.SetActorField(ManName, "InventoryitemPlace_" + i, Cell.TypeOutfitToArticy(typeOutfit));
+                        if (typeOutfit != Cell.TypeOutfit.Inventory || itemCount == 0)
+                            DialogueLua.SetActorField(ManName, "InventoryitemPlace_" + i, Cell.TypeOutfitToArticy(typeOutfit));
                         DialogueLua.SetActorField(ManName, "InventoryitemHave_" + i, true);
                     }
                     else
@@ -1706,17 +1708,17 @@ namespace MellaVia.Engine
         void OnStaminaChanged(LuaWatchItem luaWatchItem, Lua.Result newValue)
         {
             int helper = 0;
-            // Lowering stamina to or below 0 through Lua takes this branch. Stamina is clamped to
-            // 0 and half of the difference is moved onto health.
-            if (character.Stamina - -newValue.AsInt < 0)
+            // Lowering stamina below 0 through Lua takes this branch. Stamina is clamped to 0 and
+            // half of the overflow is taken from health.
+            if (newValue.AsInt < 0)
             {
-                helper = newValue.AsInt - character.Stamina;
-                // Integer halving truncates toward zero. A difference of -7 becomes -3.
+                helper = newValue.AsInt;
+                // Integer halving truncates toward zero. An overflow of -7 takes 3.
                 helper /= 2;
                 character.Stamina = 0;
                 _historyByOneDialogueFragment.stamina += -character.Stamina;
-                _historyByOneDialogueFragment.health += -helper;
-                character.Health -= helper;
+                _historyByOneDialogueFragment.health += helper;
+                character.Health += helper;
 
                 _manUI.ChangeStamina(0);
                 _manUI.ChangeHealth(character.Health);
