@@ -9,8 +9,9 @@ namespace Example
     {
         static partial void BuildSave(Transform scene, GameManager gameManager)
         {
-            Add("DialogueEvents", scene).AddComponent<DialogueEvents>().onConversationLine
-                .AddListener(entry => gameManager.currentEntryId = Field.LookupValue(entry.fields, "Articy Id"));
+            DialogueEvents events = Add("DialogueEvents", scene).AddComponent<DialogueEvents>();
+            events.onConversationLine.AddListener(gameManager.OnConversationLine);
+            events.onConversationLine.AddListener(entry => PersistentSingleton<ManagerVariables>.Instance.OnContentChanged());
 
             Transform startScreen = _managerUI.startScreen.transform;
             Button("Continue", startScreen, () => { EventManager.TriggerEvent("LevelLoad"); gameManager.LoadLastGame(); });

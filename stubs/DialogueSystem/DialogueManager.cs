@@ -1,6 +1,6 @@
 // Stand-in for the Dialogue System's DialogueManager (not the real library): Lua observers and the running
 // conversation. The host shows and drives the conversation through CurrentEntry, CurrentResponses, Continue,
-// ChooseResponse and RunLua, and hears of each shown entry through EntryShown.
+// ChooseResponse and RunLua; each shown entry goes to the scene's DialogueEvents.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +19,6 @@ namespace PixelCrushers.DialogueSystem
         public static IDialogueUI DialogueUI { get; } = new HostDialogueUI();
         public static string LastConversationStarted { get; private set; }
         public static DialogueEntry CurrentEntry { get; private set; }
-        public static event Action<DialogueEntry> EntryShown;
 
         public static bool IsConversationActive
         {
@@ -37,7 +36,6 @@ namespace PixelCrushers.DialogueSystem
             conversation = null;
             CurrentEntry = null;
             LastConversationStarted = null;
-            EntryShown = null;
             watches = new List<LuaWatchItem>();
             DisplaySettings = new DisplaySettings();
             Language = "";
@@ -137,7 +135,7 @@ namespace PixelCrushers.DialogueSystem
                 Continue();
                 return;
             }
-            EntryShown?.Invoke(entry);
+            foreach (var events in UnityEngine.Object.FindObjectsOfType<DialogueEvents>()) events.onConversationLine.Invoke(entry);
             foreach (var command in Field.LookupValue(entry.fields, "Sequence").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
             {
                 RunSequencerCommand(command);

@@ -59,6 +59,13 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EachShownLineClosesItsChangesIntoTheTip()
+        {
+            Assert.Contains("Tip: Money +15\nHealth -10\ndialogue:", Run("click NewGame", "wait 5", "choose 1", "wait 1", "show"));
+            Assert.DoesNotContain("Tip:", Run("wait 2", "next", "show"));
+        }
+
+        [Fact]
         public void GameOverFromAnEntryScriptIsReportedOnce()
         {
             string logged = Logged("click NewGame", "lua Variable['World.GameOver'] = 3");

@@ -182,6 +182,15 @@ namespace MellaVia.Engine
             
         }
 
+        /// <summary>
+        /// The scene's dialogue events send each shown line here; SaveGame stores its Articy Id as
+        /// LastEntity.
+        /// </summary>
+        public void OnConversationLine(DialogueEntry entry)
+        {
+            currentEntryId = entry.fields.Find(x => x.title == "Articy Id").value;
+        }
+
         private void LoadGame(int day = 0)
         {
             PersistentSingleton<ManagerVariables>.Instance.world.DayNumber = day;

@@ -80,7 +80,6 @@ namespace MellaVia.Engine
                         .Find(y => y.id == DialogueLua.GetVariable("Technical.ConversationId").AsInt).dialogueEntries
                         .Find(x => x.fields.Find(y => y.title == "Articy Id").value ==
                                    DialogueLua.GetVariable("Technical.DialogueFragmentId").AsString));
-                PersistentSingleton<ManagerVariables>.Instance.OnContentChanged();
             }
         }
 
@@ -95,7 +94,6 @@ namespace MellaVia.Engine
                         .Find(y => y.id == DialogueLua.GetVariable("Technical.ConversationId").AsInt).dialogueEntries
                         .Find(x => x.fields.Find(y => y.title == "Articy Id").value ==
                                    DialogueLua.GetVariable("Technical.DialogueFragmentId").AsString));
-                PersistentSingleton<ManagerVariables>.Instance.OnContentChanged();
             }
         }
 
