@@ -14,8 +14,8 @@ namespace Example
             events.onConversationLine.AddListener(entry => PersistentSingleton<ManagerVariables>.Instance.OnContentChanged());
 
             Transform startScreen = _managerUI.startScreen.transform;
-            Button("Continue", startScreen, () => { EventManager.TriggerEvent("LevelLoad"); gameManager.LoadLastGame(); });
-            Button("StartDay1", startScreen, () => { EventManager.TriggerEvent("LevelLoad"); gameManager.StartGame(1); });
+            Button("Continue", startScreen, _managerUI.ContinueGame);
+            Button("StartDay1", startScreen, () => _managerUI.StartDay(1));
 
             // Scene "0", loaded additively while a game loads, covers the start screen until it is hidden.
             GameObject loading = Text("LoadingScreen", startScreen, "Loading...").gameObject;

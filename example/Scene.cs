@@ -45,7 +45,7 @@ namespace Example
             Add("MapManager", scene).AddComponent<MapManager>();
             GameManager gameManager = Add("GameManager", scene).AddComponent<GameManager>();
 
-            BuildStartScreen(gameManager);
+            BuildStartScreen();
             BuildSave(scene, gameManager);
             BuildMap(scene, gameManager);
             BuildTorture(scene, gameManager);
@@ -97,10 +97,10 @@ namespace Example
             _managerUI.LieText = Text("Lie", _managerUI.Pages[2].transform);
         }
 
-        static void BuildStartScreen(GameManager gameManager)
+        static void BuildStartScreen()
         {
             Transform startScreen = _managerUI.startScreen.transform;
-            Button("NewGame", startScreen, () => { EventManager.TriggerEvent("LevelLoad"); gameManager.NewLoadGame(); });
+            Button("NewGame", startScreen, _managerUI.NewGame);
         }
 
         /// <summary>The names of the shown pages, the start screen first.</summary>

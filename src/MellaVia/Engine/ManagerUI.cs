@@ -39,6 +39,28 @@ namespace MellaVia.Engine
         public TextMeshProUGUI TipText;
         public TextMeshProUGUI LieText;
 
+        /// <summary>
+        /// The start screen's buttons: each raises "LevelLoad" (the loading screen) before
+        /// GameManager starts the game.
+        /// </summary>
+        public void NewGame()
+        {
+            EventManager.TriggerEvent("LevelLoad");
+            GameManager.Instance.NewLoadGame();
+        }
+
+        public void ContinueGame()
+        {
+            EventManager.TriggerEvent("LevelLoad");
+            GameManager.Instance.LoadLastGame();
+        }
+
+        public void StartDay(int day)
+        {
+            EventManager.TriggerEvent("LevelLoad");
+            GameManager.Instance.StartGame(day);
+        }
+
         public void Switcher(MainPages page)
         {
             for (int i = 0; i < Pages.Length; i++)
