@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Issue 10: items, the house upgrade and the corpse given by day-0 lines (Dawn → "Go to the
-    /// market." → Market, Clerk, Carpenter, Thief) and reloaded from Lua; seen on the inventory
+    /// market." → Market, Clerk, Carpenter, Smoke, Thief) and reloaded from Lua; seen on the inventory
     /// panel (InventoryTab on the Diary page).
     /// </summary>
     public class ItemsTests : GameTest
@@ -58,7 +58,7 @@ namespace Game.Tests
             Assert.Contains("InvConsumable1: Bandage\n", shown);
             Assert.DoesNotContain("Bandage, Bandage", shown);
 
-            Run("next", "next");
+            Run("next", "next", "next");
             Assert.Equal(0, Slot("InventoryitemCount_", 5));
             Run("lua Variable[\"Character.Update\"] = true", "wait 1");
             Assert.Contains("InvBackpack: Sword, Grease, Sealed letter, Dagger\n", Inventory());
