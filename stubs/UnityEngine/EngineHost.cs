@@ -43,6 +43,7 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = deltaTime;
             Time.now += deltaTime;
+            SceneManager.CompleteLoads();
             foreach (MonoBehaviour mb in Behaviours())
             {
                 if (mb.started || !mb.isActiveAndEnabled) continue;

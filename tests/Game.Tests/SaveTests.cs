@@ -36,9 +36,23 @@ namespace Game.Tests
         {
             Assert.Contains("dialogue: A new day. The square is quiet.", Run("click StartDay1", "show"));
             Assert.Contains("pages: StartScreen, GameOver", Run("lua Variable['World.GameOver'] = 4", "show"));
-            Run("quit");
+            Run("next", "quit");
             Start();
             Assert.Equal(1, ZPlayerPrefs.GetInt("LastDay"));
+            Assert.Contains("\"World.GameOver\":4", PlayerPrefs.GetString("savedgame1"));
+            Assert.Contains("dialogue: A letter from the magistrate", Run("click Continue", "show"));
+        }
+
+        [Fact]
+        public void ContinueAfterTheMarketAndTheCarpenterRestoresTheInventoryAndTheHouse()
+        {
+            Run("click NewGame", "wait 5", "choose 5", "next", "next", "next", "next", "quit");
+            Start();
+            string shown = Run("click Continue", "wait 5", "click InventoryTab", "show");
+            Assert.StartsWith("pages: Diary", shown);
+            Assert.Contains("dialogue: On the way home a thief", shown);
+            Assert.Contains("InvBackpack: Sword, Grease, Sealed letter, Dagger\n", shown);
+            Assert.Contains("InvHouse: Smokehouse\n", shown);
         }
 
         [Fact]

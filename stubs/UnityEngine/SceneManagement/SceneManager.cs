@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's SceneManager (not the real engine): no scene files; an additive
-// load raises sceneLoaded at once, an unload does nothing and is done at once.
+// load completes on the next frame, which raises sceneLoaded; an unload does nothing and is done at once.
+using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
@@ -13,10 +14,11 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        private static readonly List<LoadSceneMode> loading = new List<LoadSceneMode>();
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            sceneLoaded?.Invoke(new Scene(), mode);
+            loading.Add(mode);
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
@@ -24,9 +26,17 @@ namespace UnityEngine.SceneManagement
             return new AsyncOperation();
         }
 
+        internal static void CompleteLoads()
+        {
+            LoadSceneMode[] loaded = loading.ToArray();
+            loading.Clear();
+            foreach (LoadSceneMode mode in loaded) sceneLoaded?.Invoke(new Scene(), mode);
+        }
+
         internal static void Reset()
         {
             sceneLoaded = null;
+            loading.Clear();
         }
     }
 }
