@@ -103,6 +103,7 @@ namespace Example
                     sb.AppendLine("  " + (i + 1) + ". " + (text == "" ? responses[i].currentDialogueText : text));
                 }
             }
+            sb.AppendLine("screen: " + Screen.width + " x " + Screen.height + (Screen.fullScreen ? ", full screen" : ", windowed"));
             return sb.ToString();
         }
     }

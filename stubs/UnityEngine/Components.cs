@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Animator, CanvasGroup, Canvas and Screen (not the real engine):
-// no rendering; the Animator keeps the last parameter values, the Screen what it was given.
+// no rendering; the Animator keeps the last parameter values, the Screen what it was given, in PlayerPrefs
+// for the next run.
 using System;
 using System.Collections.Generic;
 
@@ -65,11 +66,16 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
             fullScreen = fullscreen;
+            PlayerPrefs.SetInt("Screen.width", width);
+            PlayerPrefs.SetInt("Screen.height", height);
+            PlayerPrefs.SetInt("Screen.fullScreen", fullscreen ? 1 : 0);
         }
 
         internal static void Reset()
         {
-            SetResolution(1920, 1080, true);
+            width = PlayerPrefs.GetInt("Screen.width", 1920);
+            height = PlayerPrefs.GetInt("Screen.height", 1080);
+            fullScreen = PlayerPrefs.GetInt("Screen.fullScreen", 1) == 1;
         }
     }
 }

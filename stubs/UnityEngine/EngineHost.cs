@@ -33,9 +33,9 @@ namespace UnityEngine
             Time.deltaTime = 0;
             frame = 0;
             SceneManager.Reset();
-            Screen.Reset();
             Application.ReadDataPath();
             PlayerPrefs.Load();
+            Screen.Reset();
         }
 
         public static void Step(float deltaTime = 1f / 60f)

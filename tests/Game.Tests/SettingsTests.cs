@@ -43,6 +43,10 @@ namespace Game.Tests
             NewRun();
             Assert.True(Settings.FullScreen.isOn);
             Assert.Equal(2, Settings.ResolutionChoise.value);
+
+            Run("click SettingsIcon", "set ResolutionDropdown 2", "click FullScreenToggle");
+            NewRun();
+            Assert.Contains("screen: 1920 x 1080, windowed", Run("show"));
         }
 
         [Fact]
