@@ -9,12 +9,13 @@ namespace Example
     {
         static partial void BuildSave(Transform scene, GameManager gameManager)
         {
-            Add("DialogueEvents", scene).AddComponent<DialogueEvents>().onConversationLine
-                .AddListener(entry => gameManager.currentEntryId = Field.LookupValue(entry.fields, "Articy Id"));
+            DialogueEvents events = Add("DialogueEvents", scene).AddComponent<DialogueEvents>();
+            events.onConversationLine.AddListener(gameManager.OnConversationLine);
+            events.onConversationLine.AddListener(entry => PersistentSingleton<ManagerVariables>.Instance.OnContentChanged());
 
             Transform startScreen = _managerUI.startScreen.transform;
-            Button("Continue", startScreen, () => { EventManager.TriggerEvent("LevelLoad"); gameManager.LoadLastGame(); });
-            Button("StartDay1", startScreen, () => { EventManager.TriggerEvent("LevelLoad"); gameManager.StartGame(1); });
+            Button("Continue", startScreen, _managerUI.ContinueGame);
+            Button("StartDay1", startScreen, () => _managerUI.StartDay(1));
 
             // Scene "0", loaded additively while a game loads, covers the start screen until it is hidden.
             GameObject loading = Text("LoadingScreen", startScreen, "Loading...").gameObject;

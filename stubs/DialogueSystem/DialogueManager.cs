@@ -1,6 +1,6 @@
 // Stand-in for the Dialogue System's DialogueManager (not the real library): Lua observers and the running
 // conversation. The host shows and drives the conversation through CurrentEntry, CurrentResponses, Continue,
-// ChooseResponse and RunLua, and hears of each shown entry through EntryShown. A response menu left for
+// ChooseResponse and RunLua; each shown entry goes to the scene's DialogueEvents. A response menu left for
 // DisplaySettings.inputSettings.responseTimeout seconds of game time (0: no timeout) takes the first response.
 using System;
 using System.Collections.Generic;
@@ -21,7 +21,6 @@ namespace PixelCrushers.DialogueSystem
         public static IDialogueUI DialogueUI { get; } = new HostDialogueUI();
         public static string LastConversationStarted { get; private set; }
         public static DialogueEntry CurrentEntry { get; private set; }
-        public static event Action<DialogueEntry> EntryShown;
 
         public static bool IsConversationActive
         {
@@ -39,7 +38,6 @@ namespace PixelCrushers.DialogueSystem
             conversation = null;
             CurrentEntry = null;
             LastConversationStarted = null;
-            EntryShown = null;
             watches = new List<LuaWatchItem>();
             DisplaySettings = new DisplaySettings();
             Language = "";
@@ -145,7 +143,7 @@ namespace PixelCrushers.DialogueSystem
                 Continue();
                 return;
             }
-            EntryShown?.Invoke(entry);
+            foreach (var events in UnityEngine.Object.FindObjectsOfType<DialogueEvents>()) events.onConversationLine.Invoke(entry);
             shownAt = UnityEngine.Time.time;
             foreach (var command in Field.LookupValue(entry.fields, "Sequence").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
             {

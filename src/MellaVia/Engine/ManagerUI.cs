@@ -50,6 +50,28 @@ namespace MellaVia.Engine
         private List<TortureSelect> _tortureRows = new List<TortureSelect>();
         private int _tortureActionId;
 
+        /// <summary>
+        /// The start screen's buttons: each raises "LevelLoad" (the loading screen) before
+        /// GameManager starts the game.
+        /// </summary>
+        public void NewGame()
+        {
+            EventManager.TriggerEvent("LevelLoad");
+            GameManager.Instance.NewLoadGame();
+        }
+
+        public void ContinueGame()
+        {
+            EventManager.TriggerEvent("LevelLoad");
+            GameManager.Instance.LoadLastGame();
+        }
+
+        public void StartDay(int day)
+        {
+            EventManager.TriggerEvent("LevelLoad");
+            GameManager.Instance.StartGame(day);
+        }
+
         public void Switcher(MainPages page)
         {
             for (int i = 0; i < Pages.Length; i++)
