@@ -70,6 +70,7 @@ namespace Example
             GameObject go = Find(arg.Substring(0, space));
             string value = arg.Substring(space + 1);
             if (go.GetComponent<Slider>() != null) go.GetComponent<Slider>().value = float.Parse(value, CultureInfo.InvariantCulture);
+            else if (go.GetComponent<Scrollbar>() != null) go.GetComponent<Scrollbar>().value = float.Parse(value, CultureInfo.InvariantCulture);
             else if (go.GetComponent<TMP_Dropdown>() != null) go.GetComponent<TMP_Dropdown>().value = int.Parse(value);
             else go.GetComponent<Toggle>().isOn = bool.Parse(value);
         }

@@ -55,11 +55,11 @@ namespace Game.Tests
         public void TheCluesScrollBarIsAtTheTopOnEachCaseAndInteractableWhenShown()
         {
             Assert.Contains("CluesScrollbar: 1", Run("click NewGame", "click JournalTab", "show"));
-            Scrollbar bar = GameObject.Find("CluesScrollbar").GetComponent<Scrollbar>();
-            bar.value = 0.2f;
+            Assert.Contains("CluesScrollbar: 0.2", Run("set CluesScrollbar 0.2", "show"));
             Assert.Contains("CluesScrollbar: 1", Run("click CaseTab2", "show"));
+            Scrollbar bar = GameObject.Find("CluesScrollbar").GetComponent<Scrollbar>();
             bar.interactable = false;
-            Run("click GlossaryTab", "click JournalTab");
+            Assert.Contains("CluesScrollbar: 1", Run("set CluesScrollbar 0.3", "click GlossaryTab", "click JournalTab", "show"));
             Assert.True(bar.interactable);
         }
 
