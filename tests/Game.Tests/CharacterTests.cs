@@ -39,6 +39,15 @@ namespace Game.Tests
             Assert.Contains("AssistantTrust: 3", shown);
             Assert.True(GameObject.Find("AssistantPortrait").GetComponent<Image>().enabled);
             Assert.Equal(new[] { "CanPersuade", "Persuasion 2", "Intimidation 1" }, Rows("AssistantRows"));
+
+            // A level that needs Prayer counts only while Prayer is active; its armor is its own.
+            Run("click CharacterButton", "lua Actor[\"Apprentice\"].AssistantLevelSlot1 = \"0x0100000000009010\"; " +
+                "Actor[\"Butcher\"].SkillNeededSlot = \"0x0100000000005002\"; Actor[\"Butcher\"].MentalArmor = 2; Variable[\"Character.Update\"] = true",
+                "wait 1", "click CharacterButton");
+            Assert.Equal(3, Rows("AssistantRows").Count);
+            Run("click CharacterButton", "lua Variable[\"World.Worldview\"] = -1; Variable[\"Character.Update\"] = false", "wait 1", "click CharacterButton");
+            Assert.Contains("PhysicMeleeAttack 1", Rows("AssistantRows"));
+            Assert.Contains("Sanity: 58", Run("lua Variable[\"Character.Sanity\"] = 60", "wait 1", "show"));
         }
 
         [Fact]

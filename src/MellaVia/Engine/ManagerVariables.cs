@@ -1319,9 +1319,10 @@ namespace MellaVia.Engine
             // If no actor carries that Articy Id, Find returns null and .Name throws.
             string assistantLevelDataName = _dsc.initialDatabase.actors.Find(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == assistantLevelDataArticyID)).Name;
             string skillNeededArticyID = DialogueLua.GetActorField(assistantLevelDataName, "SkillNeededSlot").AsString;
-            string skillNeededTechnicalName = _dsc.initialDatabase.items.Find(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == skillNeededArticyID)).Name;
+            string skillNeededTechnicalName = _dsc.initialDatabase.items.Find(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == skillNeededArticyID))?.fields.Find(x => x.title == "technicalName").value;
 
-            if (skillNeededTechnicalName != "0x0000000000000000" || skillNeededTechnicalName != string.Empty)
+            // A level that needs no skill is taken at once.
+            if (skillNeededArticyID == "0x0000000000000000" || skillNeededArticyID == string.Empty)
             {
                 TakeAssistantLevelStat(ref assistant, assistantLevelDataName);
 
@@ -1344,27 +1345,27 @@ namespace MellaVia.Engine
         private void TakeAssistantLevelStat(ref Assistant assistant, string assistantLevelDataName)
         {
             assistant.BattleStats.BattleAssistantLevel = ManagerAssistants.TakeCharacterBattleVariables(assistantLevelDataName);
-            assistant.tortureStats.TortureAssistantLevel = ExtensionMehods.GetFromBaseItem(assistant.tortureStats.TortureAssistantLevel, assistantLevelDataName);
+            assistant.tortureStats.TortureAssistantLevel = ExtensionMehods.GetFromBaseActor(assistant.tortureStats.TortureAssistantLevel, assistantLevelDataName);
 
             Character.Internals B = new Character.Internals();
-            B.Health = DialogueLua.GetItemField(name, "HealthArmor").AsInt;
-            B.Mental = DialogueLua.GetItemField(name, "MentalArmor").AsInt;
-            B.Stamina = DialogueLua.GetItemField(name, "StaminaArmor").AsInt;
+            B.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmor").AsInt;
+            B.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmor").AsInt;
+            B.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmor").AsInt;
 
-            B.HealthKoeff = DialogueLua.GetItemField(name, "HealthArmorKoeff").AsFloat;
-            B.MentalKoeff = DialogueLua.GetItemField(name, "MentalArmorKoeff").AsFloat;
-            B.StaminaKoeff = DialogueLua.GetItemField(name, "StaminaArmorKoeff").AsFloat;
+            B.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmorKoeff").AsFloat;
+            B.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmorKoeff").AsFloat;
+            B.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmorKoeff").AsFloat;
             assistant.ArmorStats.ArmorAssistantLevel = B;
 
             Character.Internals A = new Character.Internals();
 
-            A.Health = DialogueLua.GetItemField(name, "HealthRestore").AsInt;
-            A.Mental = DialogueLua.GetItemField(name, "MentalRestore").AsInt;
-            A.Stamina = DialogueLua.GetItemField(name, "StaminaRestore").AsInt;
+            A.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestore").AsInt;
+            A.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestore").AsInt;
+            A.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestore").AsInt;
 
-            A.HealthKoeff = DialogueLua.GetItemField(name, "HealthRestoreKoeff").AsFloat;
-            A.MentalKoeff = DialogueLua.GetItemField(name, "MentalRestoreKoeff").AsFloat;
-            A.StaminaKoeff = DialogueLua.GetItemField(name, "StaminaRestoreKoeff").AsFloat;
+            A.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestoreKoeff").AsFloat;
+            A.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestoreKoeff").AsFloat;
+            A.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestoreKoeff").AsFloat;
             assistant.RestoreStats.RestoreAssistantLevel = A;
         }
 
