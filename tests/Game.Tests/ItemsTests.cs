@@ -102,8 +102,9 @@ namespace Game.Tests
             Assert.Contains("HouseCell: Smokehouse\n", Inventory());
             Assert.True(DialogueLua.GetItemField("House", "HouseitemHave_1").AsBool);
 
-            Run("lua ChangeHouseUpgrade()");
+            Run("lua Item[\"Smokehouse\"].MentalArmorKoeff = 0.8; ChangeHouseUpgrade()");
             Assert.Contains("HouseCell: Smokehouse\n", Inventory());
+            Assert.Equal(0.8f, PersistentSingleton<ManagerVariables>.Instance.house.houseUpgrades[0].armor.MentalKoeff);
         }
     }
 }

@@ -482,9 +482,9 @@ namespace MellaVia.Engine
             v.armor.Mental = DialogueLua.GetItemField(name, "MentalArmor").AsInt;
             v.armor.Stamina = DialogueLua.GetItemField(name, "StaminaArmor").AsInt;
 
-            v.armor.HealthKoeff = DialogueLua.GetItemField(name, "HealthArmorKoeff").AsInt;
-            v.armor.MentalKoeff = DialogueLua.GetItemField(name, "MentalArmorKoeff").AsInt;
-            v.armor.StaminaKoeff = DialogueLua.GetItemField(name, "StaminaArmorKoeff").AsInt;
+            v.armor.HealthKoeff = DialogueLua.GetItemField(name, "HealthArmorKoeff").AsFloat;
+            v.armor.MentalKoeff = DialogueLua.GetItemField(name, "MentalArmorKoeff").AsFloat;
+            v.armor.StaminaKoeff = DialogueLua.GetItemField(name, "StaminaArmorKoeff").AsFloat;
 
             v.restore = new Character.Internals();
 
@@ -492,9 +492,9 @@ namespace MellaVia.Engine
             v.restore.Mental = DialogueLua.GetItemField(name, "Mental").AsInt;
             v.restore.Stamina = DialogueLua.GetItemField(name, "Stamina").AsInt;
 
-            v.restore.HealthKoeff = DialogueLua.GetItemField(name, "HealthRestoreKoeff").AsInt;
-            v.restore.MentalKoeff = DialogueLua.GetItemField(name, "MentalRestoreKoeff").AsInt;
-            v.restore.StaminaKoeff = DialogueLua.GetItemField(name, "StaminaRestoreKoeff").AsInt;
+            v.restore.HealthKoeff = DialogueLua.GetItemField(name, "HealthRestoreKoeff").AsFloat;
+            v.restore.MentalKoeff = DialogueLua.GetItemField(name, "MentalRestoreKoeff").AsFloat;
+            v.restore.StaminaKoeff = DialogueLua.GetItemField(name, "StaminaRestoreKoeff").AsFloat;
 
             v.grestore = new Character.Internals();
 
