@@ -26,8 +26,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "MaxHealth 100", "MaxStamina 100", "MaxMental 100", "BattleMentalArmor 1" }, rows.Take(4));
             Assert.Equal(new[] { "BattleMentalAttack 1", "BattleIntimidationAttack 1", "BattlePhysicAttack 1", "BattlePhysicMeleeAttack 2" }, rows.Skip(6));
 
-            Run("click CharacterButton", "click SkillsButton", "click SkillEndurance", "click SkillModalYes", "click CharacterButton");
-            Assert.Equal(new[] { "MaxHealth 110", "MaxStamina 110", "MaxMental 100" }, Rows("CharacterParameterRows").Take(3));
+            Run("click CharacterButton", "lua Actor[\"Executioner\"].StaminaRestoreKoeff = 1.5; Variable[\"Character.Update\"] = true", "wait 1",
+                "click SkillsButton", "click SkillEndurance", "click SkillModalYes", "click CharacterButton");
+            Assert.Equal(new[] { "MaxHealth 110", "MaxStamina 110", "MaxMental 100", "BattleMentalArmor 1", "RestoreStaminaKoeff 1.5" }, Rows("CharacterParameterRows").Take(5));
         }
 
         [Fact]

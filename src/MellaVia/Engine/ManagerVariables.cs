@@ -283,13 +283,13 @@ namespace MellaVia.Engine
             character.max.Mental = DialogueLua.GetActorField(ManName, "MaxMental").AsInt;
 
             character.restore = new Character.Internals();
-            character.restore.Health = DialogueLua.GetItemField(name, "Health").AsInt;
-            character.restore.Mental = DialogueLua.GetItemField(name, "Mental").AsInt;
-            character.restore.Stamina = DialogueLua.GetItemField(name, "Stamina").AsInt;
+            character.restore.Health = DialogueLua.GetActorField(ManName, "Health").AsInt;
+            character.restore.Mental = DialogueLua.GetActorField(ManName, "Mental").AsInt;
+            character.restore.Stamina = DialogueLua.GetActorField(ManName, "Stamina").AsInt;
 
-            character.restore.HealthKoeff = DialogueLua.GetItemField(name, "HealthRestoreKoeff").AsInt;
-            character.restore.MentalKoeff = DialogueLua.GetItemField(name, "MentalRestoreKoeff").AsInt;
-            character.restore.StaminaKoeff = DialogueLua.GetItemField(name, "StaminaRestoreKoeff").AsInt;
+            character.restore.HealthKoeff = DialogueLua.GetActorField(ManName, "HealthRestoreKoeff").AsFloat;
+            character.restore.MentalKoeff = DialogueLua.GetActorField(ManName, "MentalRestoreKoeff").AsFloat;
+            character.restore.StaminaKoeff = DialogueLua.GetActorField(ManName, "StaminaRestoreKoeff").AsFloat;
             #endregion
             #region characterNow
             character.Health = DialogueLua.GetVariable("Character.Health").AsInt;
