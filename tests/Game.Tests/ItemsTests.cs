@@ -1,5 +1,6 @@
 using MellaVia.Engine;
 using PixelCrushers.DialogueSystem;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -105,6 +106,15 @@ namespace Game.Tests
             Run("lua Item[\"Smokehouse\"].MentalArmorKoeff = 0.8; ChangeHouseUpgrade()");
             Assert.Contains("HouseCell: Smokehouse\n", Inventory());
             Assert.Equal(0.8f, PersistentSingleton<ManagerVariables>.Instance.house.houseUpgrades[0].armor.MentalKoeff);
+
+            // The same line granting it again is seen; after the next line, the carpenter's line with ItemSet 0
+            // takes the upgrade away, also from Lua.
+            Run("lua Item[\"House\"].HouseitemHave_1 = false; ChangeHouseUpgrade(); Variable[\"Technical.SetHouseUpgrade\"] = true");
+            Assert.Contains("HouseCell: Smokehouse\n", Inventory());
+            Object.FindObjectOfType<DialogueSystemController>().initialDatabase.conversations[0].dialogueEntries
+                .Find(x => x.id == 42).fields.Find(x => x.title == "ItemSet1").value = "0";
+            Run("next", "lua Variable[\"Technical.DialogueFragmentId\"] = \"42\"; Variable[\"Technical.SetHouseUpgrade\"] = true", "lua ChangeHouseUpgrade()");
+            Assert.Contains("HouseCell:\n", Inventory());
         }
     }
 }

@@ -31,8 +31,12 @@ namespace MellaVia.Engine
            // The entry is found in two steps: first the conversation whose "ID" field matches
            // Technical.ConversationId, then the entry whose "ID" field matches
            // Technical.DialogueFragmentId. If no conversation matches, FindIndex gives -1 and the
-           // indexer throws.
-           SetHouseUpgrades(PersistentSingleton<ManagerVariables>.Instance._dsc.initialDatabase.conversations[PersistentSingleton<ManagerVariables>.Instance._dsc.initialDatabase.conversations.FindIndex(x=>x.fields.Exists(y=>y.title == "ID" && y.value == DialogueLua.GetVariable("Technical.ConversationId").AsString))].dialogueEntries.Find(x=>x.fields.Find(y=>y.title == "ID").value == DialogueLua.GetVariable("Technical.DialogueFragmentId").AsString));
+           // indexer throws. Both flags are reset first for the same reason as in
+           // ItemExchangeObserver.
+           DialogueLua.SetVariable("Technical.SetHouseUpgrade", "False");
+           DialogueLua.SetVariable("Technical.SetBasementCorpse", "False");
+           if (newValue.AsBool)
+               SetHouseUpgrades(PersistentSingleton<ManagerVariables>.Instance._dsc.initialDatabase.conversations[PersistentSingleton<ManagerVariables>.Instance._dsc.initialDatabase.conversations.FindIndex(x=>x.fields.Exists(y=>y.title == "ID" && y.value == DialogueLua.GetVariable("Technical.ConversationId").AsString))].dialogueEntries.Find(x=>x.fields.Find(y=>y.title == "ID").value == DialogueLua.GetVariable("Technical.DialogueFragmentId").AsString));
         }
 
         private void SetHouseUpgrades(DialogueEntry nowEntry)
@@ -62,7 +66,10 @@ namespace MellaVia.Engine
                 // FindIndex returns -1 for a name missing from houseUpgrades, and indexing with -1
                 // throws.
                 PersistentSingleton<ManagerVariables>.Instance.house.isHouseUpgradesHave[PersistentSingleton<ManagerVariables>.Instance.house.houseUpgrades.FindIndex(x => x.Name == VARIABLE)] = _houseUpgrades[VARIABLE] != 0;
-                PersistentSingleton<ManagerVariables>.Instance.AddHouseUpgrades(VARIABLE);
+                if (_houseUpgrades[VARIABLE] != 0)
+                    PersistentSingleton<ManagerVariables>.Instance.AddHouseUpgrades(VARIABLE);
+                else
+                    PersistentSingleton<ManagerVariables>.Instance.DeleteHouseUpgrades(VARIABLE);
             }
         }
 

@@ -665,14 +665,15 @@ namespace MellaVia.Engine
         public void DeleteHouseUpgrades(string name)
         {
             string articyId = "nope";
-            for (int i = 1; i <= DialogueLua.GetActorField(HouseName, "HouseAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetItemField(HouseName, "HouseAvailableSlotsCount").AsInt; i++)
             {
-                articyId = "HouseitemHouse_" + i;
+                if (DialogueLua.GetItemField(HouseName, "HouseitemSlot_" + i).AsString == DialogueLua.GetItemField(name, "Articy Id").AsString)
+                    articyId = "HouseitemHave_" + i;
 
             }
             if (articyId != "nope")
             {
-                DialogueLua.SetActorField(HouseName, articyId, "False");
+                DialogueLua.SetItemField(HouseName, articyId, "False");
             }
         }
 
