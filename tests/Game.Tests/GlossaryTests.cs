@@ -10,7 +10,8 @@ namespace Game.Tests
         [Fact]
         public void OpeningTheGlossaryTwiceShowsEachSectionOnceAndTheFirstSubsection()
         {
-            string shown = Run("click NewGame", "click GlossaryTab", "click GlossaryTab", "show");
+            // A subsection with no section is left out.
+            string shown = Run("click NewGame", "lua Item[\"Glossary_Wheel\"].Section = \"0x0000000000000000\"", "click GlossaryTab", "click GlossaryTab", "show");
             Assert.Single(Regex.Matches(shown, "Section: Church"));
             Assert.Single(Regex.Matches(shown, "Section: Law"));
             Assert.Contains("Subsection: Heresy", shown);
@@ -19,6 +20,7 @@ namespace Game.Tests
             Assert.Contains("EntryText: The Cathars hold the world to be the devil's work.\nEntrySource: The inquisitor", shown);
             Assert.Contains("EntryText: A recanting heretic wears the yellow cross.", shown);
             Assert.DoesNotContain("falls again", shown);
+            Assert.DoesNotContain("wheel", shown);
         }
 
         [Fact]

@@ -10,7 +10,8 @@ namespace Game.Tests
         [Fact]
         public void OpeningTheJournalShowsActiveGroupsAndTheFirstCaseWithItsActiveCluesNumbered()
         {
-            string shown = Run("click NewGame", "click JournalTab", "show");
+            // A slot whose id matches no item is skipped.
+            string shown = Run("click NewGame", "lua Item[\"CaseGroup_Relic\"].CaseGroup_CaseSlot2 = \"0x0100000000014099\"", "click JournalTab", "show");
             Assert.Equal(2, Regex.Matches(shown, "CaseGroup: ").Count);
             Assert.Contains("CaseGroup: The Miller's Death (2)", shown);
             Assert.Contains("CaseGroup: The Stolen Relic", shown);

@@ -73,8 +73,8 @@ namespace MellaVia.Engine
             caseGroup.Name = DialogueLua.GetItemField(namecaseGroup, "Name").AsString;
             caseGroup.technicalName = DialogueLua.GetItemField(namecaseGroup, "CaseGroup_TechnicalName").AsString;
 
-            // Reads slots CaseGroup_CaseSlot1 to CaseGroup_CaseSlot3. Empty or all-zero slots are
-            // skipped, and reading continues with the next slot.
+            // Reads slots CaseGroup_CaseSlot1 to CaseGroup_CaseSlot3. Empty or all-zero slots, and
+            // ids that match no item, are skipped, and reading continues with the next slot.
             for (int counter = 1; counter < 4; counter++)
             {
                 string caseID = DialogueLua.GetItemField(namecaseGroup, "CaseGroup_CaseSlot" + counter).AsString;
@@ -82,7 +82,11 @@ namespace MellaVia.Engine
                 {
                     // Matches the slot value against each item's "Articy Id" field to find the
                     // case item's name for the Lua lookups.
-                    string nameCase = _dsc.initialDatabase.items.Find(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == caseID)).Name;
+                    string nameCase = _dsc.initialDatabase.items.Find(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == caseID))?.Name;
+                    if (nameCase == null)
+                    {
+                        continue;
+                    }
                     Boolean isCase = DialogueLua.GetItemField(nameCase, "IsCase").AsBool;
                     int caseState = DialogueLua.GetItemField(nameCase, "CaseState").AsInt;
                     // Per the tooltip on Case.CaseState, 3 means Inactive, so inactive cases are

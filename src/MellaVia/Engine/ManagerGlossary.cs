@@ -75,9 +75,14 @@ namespace MellaVia.Engine
                     string sectionID = DialogueLua.GetItemField(nameGlossarySubsection, "Section").AsString;
                     // Resolves the subsection's "Section" field, an Articy Id, to that section
                     // item's technicalName, which matches the Section objects built earlier.
-                    string sectionName = _dsc.initialDatabase.items.Find(x => x.fields.Find(y => y.title == "Articy Id").value == sectionID).fields.Find(x => x.title == "technicalName").value;
+                    string sectionName = _dsc.initialDatabase.items.Find(x => x.fields.Find(y => y.title == "Articy Id").value == sectionID)?.fields.Find(x => x.title == "technicalName")?.value;
 
                     Glossary.Section section = glossary.Sections.Find(x => x.technicalName == sectionName);
+                    // A subsection whose Section is not a built section is left out.
+                    if (section == null)
+                    {
+                        continue;
+                    }
 
                     DebugLogging.LogError("sectionName - " + sectionName);
                     DebugLogging.LogError(" section " + section.technicalName);
