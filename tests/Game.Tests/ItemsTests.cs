@@ -72,6 +72,9 @@ namespace Game.Tests
             Assert.Contains("Consumable1Cell: Bandage\n", shown);
             Assert.DoesNotContain("Bandage Bandage", shown);
 
+            // The thief's line names its slot "ItemSlotSet1"; its count is still ItemNumber1.
+            Object.FindObjectOfType<DialogueSystemController>().initialDatabase.conversations[0].dialogueEntries
+                .Find(x => x.id == 43).fields.Find(x => x.title == "ItemSlot1").title = "ItemSlotSet1";
             Run("next", "next", "next");
             Assert.Equal(0, Slot("InventoryitemCount_", 5));
             Run("lua Variable[\"Character.Update\"] = true", "wait 1");

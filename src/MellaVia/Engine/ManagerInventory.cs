@@ -132,12 +132,12 @@ namespace MellaVia.Engine
                 {
                     if (VARIABLE.title.Contains("Change"))
                     {
-                        VARIABLE.title.Replace("Change", string.Empty);
+                        VARIABLE.title = VARIABLE.title.Replace("Change", string.Empty);
                     }
 
                     if (VARIABLE.title.Contains("Set"))
                     {
-                        VARIABLE.title.Replace("Set", string.Empty);
+                        VARIABLE.title = VARIABLE.title.Replace("Set", string.Empty);
                     }
 
                     if (VARIABLE.title.Contains("ItemSlot"))
