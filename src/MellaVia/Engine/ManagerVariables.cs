@@ -89,8 +89,8 @@ namespace MellaVia.Engine
             ManName = _dsc.initialDatabase.actors.Find(x => x.fields.Find(y => y.title == "Articy Id").value == "0x010000000000073F").fields.Find(y => y.title == "Name").value;
             
             _historyByDialogueFragments = new List<HistoryByDialogueFragment>();
-            // The fragment opened here has null item lists until the first fragment is closed in
-            // OnContentChangedCor.
+            // The fragment opened here starts with empty item lists, as HistoryByDialogueFragment
+            // creates them.
             _historyByOneDialogueFragment = new HistoryByDialogueFragment();
             _manUI = FindObjectOfType<ManagerUI>();
             TakeCharacterVariables();
@@ -350,7 +350,7 @@ namespace MellaVia.Engine
 
             character.battleVariables.mentalTriumphAttack = DialogueLua.GetActorField(ManName, "BattleTriumphMental_Attack").AsInt;
             character.battleVariables.intimidationTriumphAttack = DialogueLua.GetActorField(ManName, "BattleTriumphIntimidation_Attack").AsInt;
-            character.battleVariables.physicTriumphAttack = DialogueLua.GetActorField(ManName, "BattleTriumphPhysic_Melee_Attack").AsInt;
+            character.battleVariables.physicMeleeTriumphAttack = DialogueLua.GetActorField(ManName, "BattleTriumphPhysic_Melee_Attack").AsInt;
             character.battleVariables.physicTriumphAttack = DialogueLua.GetActorField(ManName, "BattleTriumphPhysic_Attack").AsInt;
         }
 
@@ -1717,8 +1717,8 @@ namespace MellaVia.Engine
                 helper = newValue.AsInt;
                 // Integer halving truncates toward zero. An overflow of -7 takes 3.
                 helper /= 2;
-                character.Stamina = 0;
                 _historyByOneDialogueFragment.stamina += -character.Stamina;
+                character.Stamina = 0;
                 _historyByOneDialogueFragment.health += helper;
                 character.Health += helper;
 
