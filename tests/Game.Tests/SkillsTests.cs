@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using MellaVia.Engine;
 using MellaVia.Engine.Variables;
 using PixelCrushers.DialogueSystem;
@@ -97,6 +100,14 @@ namespace Game.Tests
             Run("lua Variable[\"World.Worldview\"] = 0");
             Assert.False(Hero.skillsActive[prayer]);
             Assert.Equal(0, Hero.skillSumVariables.restore.Mental);
+
+            // After the scene load and a hero reload, a change applies the skill once.
+            TextWriter error = Console.Error;
+            StringWriter log = new StringWriter();
+            Console.SetError(log);
+            try { Run("lua Variable[\"Character.Update\"] = true", "wait 1", "lua Variable[\"World.Worldview\"] = -1", "wait 1"); }
+            finally { Console.SetError(error); }
+            Assert.Single(Regex.Matches(log.ToString(), "Apply skill - skill_prayer"));
         }
 
         [Fact]

@@ -28,6 +28,13 @@ namespace MellaVia.Engine
 		{
 			base.Awake();
 			gameObject.name = "ManagerSkills";
+			// ChaosLevel is watched too, although no tree reads it; any change still triggers a
+			// full re-application. They are added once, here, as Initiliaze runs on every hero
+			// reload.
+			DialogueManager.AddLuaObserver("Variable['World.ChaosLevel']", LuaWatchFrequency.EveryUpdate, ReActiveSkills);
+			DialogueManager.AddLuaObserver("Variable['World.Conscience']", LuaWatchFrequency.EveryUpdate, ReActiveSkills);
+			DialogueManager.AddLuaObserver("Variable['World.Politics']", LuaWatchFrequency.EveryUpdate, ReActiveSkills);
+			DialogueManager.AddLuaObserver("Variable['World.Worldview']", LuaWatchFrequency.EveryUpdate, ReActiveSkills);
 		}
 
 		#endregion
@@ -140,8 +147,8 @@ namespace MellaVia.Engine
 
 		/// <summary>
 		/// Must run after the Dialogue Manager object with this tag exists, because GetComponent on
-		/// a missing object throws. It loads skills before the observers are registered, so the
-		/// first change re-applies them from a loaded state.
+		/// a missing object throws. It runs on every hero reload; the observers that re-apply the
+		/// skills loaded here were registered once, in Awake.
 		/// </summary>
 		internal void Initiliaze()
 		{
@@ -150,13 +157,6 @@ namespace MellaVia.Engine
 			ManName = "Executioner";
 			_dsc = GameObject.FindGameObjectWithTag("Dialogue Manager Custom").GetComponent<DialogueSystemController>();
 			TakeManSkills();
-
-			// ChaosLevel is watched too, although no tree reads it; any change still triggers a
-			// full re-application.
-			DialogueManager.AddLuaObserver("Variable['World.ChaosLevel']", LuaWatchFrequency.EveryUpdate, ReActiveSkills);
-			DialogueManager.AddLuaObserver("Variable['World.Conscience']", LuaWatchFrequency.EveryUpdate, ReActiveSkills);
-			DialogueManager.AddLuaObserver("Variable['World.Politics']", LuaWatchFrequency.EveryUpdate, ReActiveSkills);
-			DialogueManager.AddLuaObserver("Variable['World.Worldview']", LuaWatchFrequency.EveryUpdate, ReActiveSkills);
 		}
 
 		/// <summary>
