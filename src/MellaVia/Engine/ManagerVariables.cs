@@ -1186,7 +1186,7 @@ namespace MellaVia.Engine
             bool ItemInBasement = false;
             int itemCount = 0;
 
-            for (int i = 1; i < DialogueLua.GetItemField(BasementName, "BasementAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetItemField(BasementName, "BasementAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetItemField(BasementName, "BasementitemSlot_" + i).AsString == DialogueLua.GetItemField(item.Name, "Articy Id").AsString)
                 {
@@ -1215,7 +1215,7 @@ namespace MellaVia.Engine
         /// </summary>
         public void ChangePositionCorpse(ItemLua item, bool isToPushcart)
         {
-            for (int i = 1; i < DialogueLua.GetItemField(BasementName, "BasementAvailableSlotsCount").AsInt; i++)
+            for (int i = 1; i <= DialogueLua.GetItemField(BasementName, "BasementAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetItemField(BasementName, "BasementitemSlot_" + i).AsString == DialogueLua.GetItemField(item.Name, "Articy Id").AsString)
                 {
