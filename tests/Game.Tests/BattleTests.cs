@@ -42,6 +42,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EnemyGearWornArmorAndSkillTriumphCountOnceInTheOdds()
+        {
+            string shown = Run("click NewGame",
+                "lua Actor['Butcher'].Weapon = '0x0100000000004006'; Actor['Butcher'].Armor = '0x0100000000004002'",
+                "lua Item['Gambeson'].BattleMental_Armor = 10; Actor['Executioner'].InventoryitemHave_5 = true; Actor['Executioner'].InventoryitemCount_5 = 1; Actor['Executioner'].InventoryitemPlace_5 = 0",
+                "lua Item['SkillPrayer'].BattleTriumphIntimidation_Attack = 9; Variable['World.Worldview'] = -1; Variable['Character.Update'] = true",
+                "choose 4", "show");
+            // Mental: hero 1, prayer 1, apprentice 2 and his gambeson's mental armor 10, against the
+            // butcher's gambeson's 10.
+            Assert.Contains("BattleStage0Success: 3%", shown);
+            // Intimidation triumph: 2 / 3 and the prayer's 9.
+            Assert.Contains("BattleStage1Triumph: 10%", shown);
+            // Melee: hero 2 and gambeson 2 against the butcher's 1 and his gambeson's 2.
+            Assert.Contains("BattleStage2Success: 1%", shown);
+            Assert.Contains("BattleWeaponEnemy: 1", shown);
+        }
+
+        [Fact]
         public void PickingStagesRollsLocksEarlierStagesAndEndsRetriesAtTheLast()
         {
             StartBattle();

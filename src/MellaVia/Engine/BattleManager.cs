@@ -277,7 +277,7 @@ namespace MellaVia.Engine
                                battleInfo.enemy.armor.battle.mentalArmor - battleInfo.enemy.weapon.battle.mentalAttack
                                + man.assistant.GetEffectiveBattle().mentalAttack +
                                man.assistant.GetEffectiveBattle().mentalArmor
-                               + man.inventory.armor.battle.mentalAttack + man.inventory.weaponMain.battle.mentalAttack +
+                               + man.inventory.armor.battle.mentalArmor + man.inventory.weaponMain.battle.mentalAttack +
                                man.inventory.consumablesApplied[0].battle.mentalAttack +
                                man.inventory.consumablesApplied[1].battle.mentalAttack +
                                man.inventory.consumablesApplied[2].battle.mentalAttack
@@ -398,21 +398,18 @@ namespace MellaVia.Engine
                                   man.inventory.armor.battle.mentalTriumphAttack +
                                   man.assistant.GetEffectiveBattle().mentalTriumphAttack;
             intimidationTriumphAttack = _success[1] / 3 + man.skillSumVariables.battle.intimidationTriumphAttack +
-                                        man.skillSumVariables.battle.intimidationTriumphAttack +
                                         man.inventory.weaponMain.battle.intimidationTriumphAttack +
                                         man.inventory.weaponSecond.battle.intimidationTriumphAttack +
                                         man.battleVariables.intimidationTriumphAttack +
                                         man.inventory.armor.battle.intimidationTriumphAttack +
                                         man.assistant.GetEffectiveBattle().intimidationTriumphAttack;
             physicMeleeTriumphAttack = _success[2] / 3 + man.skillSumVariables.battle.physicMeleeTriumphAttack +
-                                       man.skillSumVariables.battle.physicMeleeTriumphAttack +
                                        man.inventory.weaponMain.battle.physicMeleeTriumphAttack +
                                        man.inventory.weaponSecond.battle.physicMeleeTriumphAttack +
                                        man.battleVariables.physicMeleeTriumphAttack +
                                        man.inventory.armor.battle.physicMeleeTriumphAttack +
                                        man.assistant.GetEffectiveBattle().physicMeleeTriumphAttack;
             physicTriumphAttack = _success[3] / 3 + man.skillSumVariables.battle.physicTriumphAttack +
-                                  man.skillSumVariables.battle.physicTriumphAttack +
                                   man.inventory.weaponMain.battle.physicTriumphAttack +
                                   man.inventory.weaponSecond.battle.physicTriumphAttack +
                                   man.battleVariables.physicTriumphAttack +
@@ -500,13 +497,13 @@ namespace MellaVia.Engine
                 DialogueLua.GetActorField(name, "BattleTriumphPhysic_Attack").AsInt;
 
             result.battleVariables = battleVariables;
-            // Weapon and Armor are read with GetItemField using the actor name.
-            if (DialogueLua.GetItemField(name, "Weapon").AsString != "0x0000000000000000")
-                if (DialogueLua.GetItemField(name, "Weapon").AsString != string.Empty)
+            // Weapon and Armor hold the Articy Ids of items, read from the enemy actor's fields.
+            if (DialogueLua.GetActorField(name, "Weapon").AsString != "0x0000000000000000")
+                if (DialogueLua.GetActorField(name, "Weapon").AsString != string.Empty)
                     result.weapon = PersistentSingleton<ManagerVariables>.Instance.TakeWeapon(_dsc.initialDatabase
                         .items[_dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y =>
                             y.title == "Articy Id" &&
-                            y.value == DialogueLua.GetItemField(name, "Weapon").AsString))].fields.Find(x =>
+                            y.value == DialogueLua.GetActorField(name, "Weapon").AsString))].fields.Find(x =>
                             x.title == "Name").value);
                 else
                     result.weapon = PersistentSingleton<ManagerVariables>.Instance.TakeWeapon("NullWeapon");
@@ -514,12 +511,12 @@ namespace MellaVia.Engine
                 result.weapon = PersistentSingleton<ManagerVariables>.Instance.TakeWeapon("NullWeapon");
 
 
-            if (DialogueLua.GetItemField(name, "Armor").AsString != "0x0000000000000000")
-                if (DialogueLua.GetItemField(name, "Armor").AsString != string.Empty)
+            if (DialogueLua.GetActorField(name, "Armor").AsString != "0x0000000000000000")
+                if (DialogueLua.GetActorField(name, "Armor").AsString != string.Empty)
                     result.armor = PersistentSingleton<ManagerVariables>.Instance.TakeArmor(_dsc.initialDatabase
                         .items[_dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y =>
                             y.title == "Articy Id" &&
-                            y.value == DialogueLua.GetItemField(name, "Armor").AsString))].fields.Find(x =>
+                            y.value == DialogueLua.GetActorField(name, "Armor").AsString))].fields.Find(x =>
                             x.title == "Name").value);
                 else
                     result.armor = PersistentSingleton<ManagerVariables>.Instance.TakeArmor("NullArmor");
