@@ -214,16 +214,16 @@ namespace MellaVia.Engine
             // latest values.
             historyBInfo.Add(battleInfo);
 
-            // The 1–100 roll is split into bands: below failed is Negative, at or above 100 -
-            // triumph is Triumph, the rest is Success. Example: success 40, triumph 20 gives
-            // Negative for 1–39, Success for 40–79, Triumph for 80–100.
-            if (resultCubic < (100 - battleInfo.success[stageValue - 1] - battleInfo.triumph[stageValue - 1]))
+            // The 1–100 roll is split into bands: up to failed is Negative, above 100 - triumph
+            // is Triumph, the rest is Success. Example: success 40, triumph 20 gives Negative for
+            // 1–40, Success for 41–80, Triumph for 81–100.
+            if (resultCubic <= (100 - battleInfo.success[stageValue - 1] - battleInfo.triumph[stageValue - 1]))
             {
                 resultType = ResultType.Negative;
                 Debug.LogError(
                     $"{ResultType.Negative}/Result -  {resultCubic}/Sum - {(100 - battleInfo.success[stageValue - 1] - battleInfo.triumph[stageValue - 1])}");
             }
-            else if (resultCubic >= 100 - battleInfo.triumph[stageValue - 1])
+            else if (resultCubic > 100 - battleInfo.triumph[stageValue - 1])
             {
                 resultType = ResultType.Triumph;
                 Debug.LogError(

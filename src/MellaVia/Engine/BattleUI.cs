@@ -252,9 +252,10 @@ namespace MellaVia.Engine
             if (_stageInt >= 0)
             {
                 GotValueText.text = _bm.resultCubic.ToString();
-                // Shows the roll needed to at least succeed at this stage, e.g. success 30 and
-                // triumph 10 means 100 - 30 - 10 = 60.
-                NeedValueText.text = Mathf.Round(100 - _bm.battleInfo.success[_stageInt] - _bm.battleInfo.triumph[_stageInt]).ToString();
+                // Shows the roll to beat for at least a success at this stage, e.g. success 30 and
+                // triumph 10 means 100 - 30 - 10 = 60, clamped at "0" as below.
+                NeedValueText.text = (Mathf.Round(100 - _bm.battleInfo.success[_stageInt] - _bm.battleInfo.triumph[_stageInt]) <= 0)
+                ? "0" : Mathf.Round(100 - _bm.battleInfo.success[_stageInt] - _bm.battleInfo.triumph[_stageInt]).ToString();
             }
             else
             {
