@@ -25,6 +25,11 @@ namespace Game.Tests
             return GameObject.Find(name).GetComponent<Button>().interactable;
         }
 
+        static float Alpha(string name)
+        {
+            return GameObject.Find(name).GetComponent<Image>().color.a;
+        }
+
         [Fact]
         public void DialogueStartsTheBattleWithEnemyOddsAndHeroStats()
         {
@@ -39,6 +44,15 @@ namespace Game.Tests
             Assert.False(Interactable("BattleStage0"));
             Assert.True(Interactable("BattleStage1"));
             Assert.True(Interactable("BattleStage3"));
+
+            // The page knows an empty place by the lower-case null names. A place filled after it
+            // was empty shows again when the page is drawn anew (here by a language change).
+            Run("lua Item['NullWeapon'].technicalName = 'nullweapon'; Item['NullConsumable'].technicalName = 'nullconsumable'; Actor['Executioner'].InventoryitemPlace_6 = 5; ChangeItems()", "click SettingsIcon", "set LanguageDropdown 1");
+            Assert.Equal(0, Alpha("BattleBigItem2"));
+            Assert.Equal(0, Alpha("BattleConsumable0"));
+            Run("lua Actor['Executioner'].InventoryitemPlace_4 = 2; Actor['Executioner'].InventoryitemPlace_6 = 3; ChangeItems()", "set LanguageDropdown 0");
+            Assert.Equal(1, Alpha("BattleBigItem2"));
+            Assert.Equal(1, Alpha("BattleConsumable0"));
         }
 
         [Fact]
@@ -82,7 +96,9 @@ namespace Game.Tests
         [Fact]
         public void ClicksOnLockedStagesAndButtonsDoNothing()
         {
-            StartBattle();
+            // Stage 0 needs both the girl assistant and the confidence skill; the girl alone
+            // leaves it locked.
+            Run("click NewGame", "lua Actor['Apprentice'].technicalName = 'assistant_girl'; Variable['Character.Update'] = true", "choose 4");
             Assert.Equal("BattleStage0 is not interactable\nBattleAccept is not interactable\n", Run("click BattleStage0", "click BattleAccept"));
             Assert.DoesNotContain("BattleRoll:", Run("show"));
             PickStage(3, 1);

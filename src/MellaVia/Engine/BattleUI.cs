@@ -207,14 +207,17 @@ namespace MellaVia.Engine
             }
 
             // Placeholder names mark empty slots. Empty slots get a null sprite and a fully
-            // transparent colour so no white box is drawn.
+            // transparent colour so no white box is drawn; a filled slot gets its colour back.
             if (_bm.man.inventory.weaponMain.technicalName == "nullweapon")
             {
                 BigItems[0].sprite = null;
                 BigItems[0].color = new Color(0,0,0,0);
             }
             else
+            {
                 BigItems[0].sprite = Resources.Load<Sprite>("Items/" + _bm.man.inventory.weaponMain.technicalName);
+                BigItems[0].color = new Color(1, 1, 1, 1);
+            }
 
             if (_bm.man.inventory.weaponSecond.technicalName == "nullweapon")
             {
@@ -222,7 +225,10 @@ namespace MellaVia.Engine
                 BigItems[2].color = new Color(0, 0, 0, 0);
             }
             else
-                BigItems[3].sprite = Resources.Load<Sprite>("Items/" + _bm.man.inventory.weaponSecond.technicalName);
+            {
+                BigItems[2].sprite = Resources.Load<Sprite>("Items/" + _bm.man.inventory.weaponSecond.technicalName);
+                BigItems[2].color = new Color(1, 1, 1, 1);
+            }
 
             if (_bm.man.inventory.armor.technicalName == "nullarmor")
             {
@@ -230,15 +236,24 @@ namespace MellaVia.Engine
                 BigItems[1].color = new Color(0, 0, 0, 0);
             }
             else
+            {
                 BigItems[1].sprite = Resources.Load<Sprite>("Items/" + _bm.man.inventory.armor.technicalName);
+                BigItems[1].color = new Color(1, 1, 1, 1);
+            }
 
             for (int i = 0; i < 3; i++)
             {
                 LittleItems[i].GetComponent<ItemHandler>().SetItem(_bm.man.inventory.consumables[i]);
                 if (_bm.man.inventory.consumables[i].technicalName == "nullconsumable")
+                {
+                    LittleItems[i].sprite = null;
                     LittleItems[i].color = new Color(0, 0, 0, 0);
+                }
                 else
+                {
                     LittleItems[i].sprite = Resources.Load<Sprite>("Items/" + _bm.man.inventory.consumables[i].technicalName);
+                    LittleItems[i].color = new Color(1, 1, 1, 1);
+                }
             }
         }
 
@@ -522,12 +537,10 @@ namespace MellaVia.Engine
                 if (i == 0)
                 {
                     // проверка на наличие скила Уверенности
-                     if (!ManagerVariables.Instance.character.skillsActive.FirstOrDefault(x => x.Key.technicalName == "H1B_Confidence").Value)
+                     if (!ManagerVariables.Instance.character.skillsActive.FirstOrDefault(x => x.Key.technicalName == "confidence").Value
+                         || ManagerVariables.Instance.character.assistant.TechnicalName != "assistant_girl")
                      {
-                        if (ManagerVariables.Instance.character.assistant.TechnicalName != "assistant_girl")
-                        {
-                            continue;
-                        }
+                        continue;
                      }
                 }
 
