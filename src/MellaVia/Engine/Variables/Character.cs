@@ -502,13 +502,13 @@ namespace MellaVia.Engine.Variables
             public int physicArmor;
 
             /// <summary>
-            /// No constructor sets this, so a new instance holds 0 and any product with it is 0.
+            /// Starts at 1 so that combining with a fresh instance leaves the multiplier unchanged.
             /// </summary>
-            public float penaltyKoeff;
+            public float penaltyKoeff = 1;
 
             /// <summary>
-            /// Returns a new instance despite the name. Example: penaltyKoeff 0 times 2 gives 0, so
-            /// the multiplier stays 0 once a fresh instance takes part.
+            /// Returns a new instance despite the name. Flat values add up and penaltyKoeff
+            /// multiplies, e.g. 1.5 and 2 give 3.
             /// </summary>
             public static BattleVariables AddBattleVariables(BattleVariables firstBV, BattleVariables secondBV)
             {
