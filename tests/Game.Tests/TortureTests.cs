@@ -87,7 +87,8 @@ namespace Game.Tests
         [Fact]
         public void AnswersFollowTheVictimsStepsAndAPositiveAnswerOpensAQuestion()
         {
-            Enter();
+            // Physic steps at 40 and 75, mental steps at 40 and 70.
+            Run("click NewGame", "lua Actor['Thief'].stepPhysic2 = 75", "choose 6");
             string shown = Act("TortureRow1");
             Assert.Contains("Lie: He lies.", shown);
             Assert.DoesNotContain("Where is the loot?", Run("click TortureRow1", "show"));

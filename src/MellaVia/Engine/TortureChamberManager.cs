@@ -450,7 +450,7 @@ namespace MellaVia.Engine
 
                             // Stamina is restored per time unit. Example: StaminaHealing 0, koeff
                             // 1 and actual time 2 give +50.
-                            PersistentSingleton<ManagerVariables>.Instance.SetCharacterStamina(Mathf.RoundToInt((25 - sum.StaminaHealing) * sum.StaminaHealingKoeff) * timeActual);
+                            PersistentSingleton<ManagerVariables>.Instance.SetCharacterStamina(Mathf.RoundToInt((25 + sum.StaminaHealing) * sum.StaminaHealingKoeff) * timeActual);
                         }
                         if (!isEducation)
                         { 
@@ -743,10 +743,10 @@ namespace MellaVia.Engine
             _victim.time = Mathf.RoundToInt((DialogueLua.GetActorField(_victim.name, "time").AsInt + GetSumModifiersTorture().TimeMax) * GetSumModifiersTorture().TimeMaxKoeff);
 
             _victim.questions = TakeQuestions(Victim);
-            _victim.stepPhysicArr[0] = DialogueLua.GetActorField(_victim.name, "stepMental1").AsInt;
-            _victim.stepPhysicArr[1] = DialogueLua.GetActorField(_victim.name, "stepMental2").AsInt;
-            _victim.stepMentalArr[0] = DialogueLua.GetActorField(_victim.name, "stepPhysic1").AsInt;
-            _victim.stepMentalArr[1] = DialogueLua.GetActorField(_victim.name, "stepPhysic2").AsInt;
+            _victim.stepMentalArr[0] = DialogueLua.GetActorField(_victim.name, "stepMental1").AsInt;
+            _victim.stepMentalArr[1] = DialogueLua.GetActorField(_victim.name, "stepMental2").AsInt;
+            _victim.stepPhysicArr[0] = DialogueLua.GetActorField(_victim.name, "stepPhysic1").AsInt;
+            _victim.stepPhysicArr[1] = DialogueLua.GetActorField(_victim.name, "stepPhysic2").AsInt;
             _victim.wasInTorture = DialogueLua.GetActorField(_victim.name, "wasInTorture").AsBool;
             _victim.staminaKoeffExec = DialogueLua.GetActorField(_victim.name, "staminaKoeffExec").AsInt;
             _victim.mentalKoeffExec = DialogueLua.GetActorField(_victim.name, "mentalKoeffExec").AsInt;
