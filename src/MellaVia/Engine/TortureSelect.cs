@@ -89,7 +89,7 @@ namespace MellaVia.Engine
         }
 
         /// <summary>
-        /// Redraws the red marks, then may show the not-available marker.
+        /// Redraws the red marks, then shows or hides the not-available marker.
         /// </summary>
         internal void RedCrossSwitcher(int value)
         {
@@ -131,13 +131,17 @@ namespace MellaVia.Engine
         }
 
         /// <summary>
-        /// Only ever turns NA on; nothing here hides it again once both first marks are off.
+        /// Shows NA while both first marks are off and hides it once either is lit.
         /// </summary>
         internal void CheckReDlueCross()
         {
             if (!RedCross[0].activeSelf && !BlueCross[0].activeSelf)
             {
                 NA.SetActive(true);
+            }
+            else
+            {
+                NA.SetActive(false);
             }
         }
 
@@ -194,8 +198,8 @@ namespace MellaVia.Engine
         }
 
         /// <summary>
-        /// Cases 1-3 only turn marks on and never off, so lowering from 3 to 1 keeps three lit
-        /// unless 0 is sent first; any value above 3 or below 0 lights all three.
+        /// Cases 1-3 light that many marks and turn the rest off; any value above 3 or below 0
+        /// lights all three.
         /// </summary>
         internal void TimeSwitcher(int value)
         {
@@ -212,12 +216,15 @@ namespace MellaVia.Engine
                 case 1:
                     {
                         Time[0].SetActive(true);
+                        Time[1].SetActive(false);
+                        Time[2].SetActive(false);
                         break;
                     }
                 case 2:
                     {
                         Time[0].SetActive(true);
                         Time[1].SetActive(true);
+                        Time[2].SetActive(false);
                         break;
                     }
                 case 3:
