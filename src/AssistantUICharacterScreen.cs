@@ -192,7 +192,7 @@ public class AssistantUICharacterScreen : MonoBehaviour
         if (assistant.GetEffectiveRestore().Mental != 0)
         {
             UIRow stat = Instantiate(UiRowStatPrefab);
-            stat.Construct(UIImageForMentalKoeff, assistant.GetEffectiveRestore().MentalKoeff.ToString());
+            stat.Construct(UIImageForMentalKoeff, assistant.GetEffectiveRestore().Mental.ToString());
             stat.transform.SetParent(ContainerStats.transform, false);
         }
 
@@ -209,7 +209,7 @@ public class AssistantUICharacterScreen : MonoBehaviour
             stat.Construct(UIImageForPhysicMeleeAttack, assistant.GetEffectiveBattle().physicMeleeAttack.ToString());
             stat.transform.SetParent(ContainerStats.transform, false);
         }
-        if (assistant.GetEffectiveBattle().physicTriumphAttack != 0)
+        if (assistant.GetEffectiveBattle().physicMeleeTriumphAttack != 0)
         {
             UIRow stat = Instantiate(UiRowStatPrefab);
             stat.Construct(UIImageForPhysicMeleeTriumphAttack, assistant.GetEffectiveBattle().physicMeleeTriumphAttack.ToString());

@@ -39,6 +39,10 @@ namespace Game.Tests
             Assert.Contains("AssistantTrust: 3", shown);
             Assert.True(GameObject.Find("AssistantPortrait").GetComponent<Image>().enabled);
             Assert.Equal(new[] { "CanPersuade", "Persuasion 2", "Intimidation 1" }, Rows("AssistantRows"));
+
+            MellaVia.Engine.ManagerVariables.Instance.character.assistant.RestoreStats.RestoreBase.Mental = 2;
+            Run("click CharacterButton", "click CharacterButton");
+            Assert.Equal("MentalKoeff 2", Rows("AssistantRows").Last());
         }
 
         [Fact]
