@@ -129,11 +129,11 @@ public class ClueDescriptionUI : MonoBehaviour {
     public static string EnrichText (string targetedString, List<string> richTexts) {
 
         // Each closing tag inserts "/" after the first character of its opening tag, e.g.
-        // "<color=#FF0000>" becomes "</color=#FF0000>". Every entry must have at least one
-        // character, since Substring(0, 1) throws on an empty string.
+        // "<color=#FF0000>" becomes "</color=#FF0000>". An empty entry (the default list) adds no
+        // tag and no closing tag.
         List<string> closingStrings = new List<string>();
         for (int i = 0; i < richTexts.Count; i++) {
-            StringBuilder closingString = new StringBuilder(richTexts[i].Substring(0, 1) + "/" + richTexts[i].Substring(1));
+            StringBuilder closingString = new StringBuilder(richTexts[i] == string.Empty ? string.Empty : richTexts[i].Substring(0, 1) + "/" + richTexts[i].Substring(1));
             closingStrings.Add(closingString.ToString());
         }
         StringBuilder stringBuilder = new StringBuilder(targetedString);

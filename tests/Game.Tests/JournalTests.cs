@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -49,6 +50,12 @@ namespace Game.Tests
             Assert.DoesNotContain("Flour", shown);
             Assert.True(GameObject.Find("CaseTab2").GetComponent<Animator>().GetBool("Selected"));
             Assert.True(GameObject.Find("CaseTab1").GetComponent<Animator>().GetBool("Default"));
+
+            // A clue prefab that keeps the component's default rich-text list (one empty entry).
+            GameObject.Find("Journal").GetComponent<CasesUI>().ClueDescriptionUIPrefab.RichTextsToAppend = new List<string> { string.Empty };
+            shown = Run("click CaseTab1", "show");
+            Assert.Contains("ClueText: 1) Flour on the apprentice's sleeves.", shown);
+            Assert.Contains("ClueUpdate1Text: He says he carried sacks all night.", shown);
         }
 
         [Fact]
