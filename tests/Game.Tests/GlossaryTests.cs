@@ -19,6 +19,10 @@ namespace Game.Tests
             Assert.Contains("EntryText: The Cathars hold the world to be the devil's work.\nEntrySource: The inquisitor", shown);
             Assert.Contains("EntryText: A recanting heretic wears the yellow cross.", shown);
             Assert.DoesNotContain("falls again", shown);
+
+            // The section buttons' container apart from the bookmarks container.
+            GameObject.Find("Glossary").GetComponent<MellaVia.Engine.GlossaryUI>().ContainerBookmarks = new GameObject("Bookmarks");
+            Assert.Single(Regex.Matches(Run("click GlossaryTab", "show"), "Section: Law"));
         }
 
         [Fact]

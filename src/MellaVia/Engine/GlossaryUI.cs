@@ -134,10 +134,9 @@ namespace MellaVia.Engine {
         /// Destroy all the sections from the parent UI.
         /// </summary>
         public void ClearGlossaryUI() {
-            // This clears ContainerBookmarks, while buttons are added under
-            // ContainerSectionsBookmarks; the two must be the same object or a child of it for
-            // rebuilds to start empty.
-            Transform container = ContainerBookmarks.transform;
+            // Section buttons are added under ContainerSectionsBookmarks, so that is what is
+            // cleared.
+            Transform container = ContainerSectionsBookmarks.transform;
             for (int i = 0; i < container.childCount; i++) {
                 Destroy(container.GetChild(i).gameObject);
             }
