@@ -55,7 +55,7 @@ public class GlossarySubsectionUI : MonoBehaviour
         Clear();
 
         // Static data
-        GlossarySubsectionName.text = subsection.Name;
+        GlossarySubsectionName.text = _subsection.Name;
 
         // Image source management
         string path = managerGlossary.ResourcePath + "/" + _subsection.Picture;
@@ -64,10 +64,11 @@ public class GlossarySubsectionUI : MonoBehaviour
         sprite = Resources.Load<Sprite>(path);
         if (sprite != null) {
             GlossarySubsectionImage.sprite = Resources.Load<Sprite>(path);
+            GlossarySubsectionImage.enabled = true;
         }
         else {
-            // When the picture is missing the image is disabled, and nothing here turns it back on
-            // for a later subsection.
+            // When the picture is missing the image is disabled until a subsection with a picture
+            // is shown.
             GlossarySubsectionImage.enabled = false;
         }
 

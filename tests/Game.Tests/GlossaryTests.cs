@@ -42,6 +42,8 @@ namespace Game.Tests
             Assert.Contains("SubsectionName: Saints", shown);
             Assert.Contains("EntryText: Saint Agatha guards the town against fire.", shown);
             Assert.DoesNotContain("Cathars", shown);
+            // Heresy, shown first, has no picture; Saints has one.
+            Assert.True(GameObject.Find("SubsectionImage").GetComponent<UnityEngine.UI.Image>().enabled);
             Run("click Heresy");
             GlossaryEntryUI[] entries = Object.FindObjectsOfType<GlossaryEntryUI>();
             Assert.False(entries.Single(e => e.EntryDescription.text.Contains("yellow cross")).EntrySource.enabled);
