@@ -9,13 +9,13 @@ public class ScrollbarUI : MonoBehaviour
 	private Scrollbar _scrollbar;
 	public float TimeToWaitBeforeValueSet = 0.03f;
 	/// <summary>
-	/// Placeholder only; Start replaces it with a wait built from TimeToWaitBeforeValueSet, so the
+	/// Placeholder only; Awake replaces it with a wait built from TimeToWaitBeforeValueSet, so the
 	/// inspector value wins.
 	/// </summary>
 	private WaitForSeconds _waiting = new WaitForSeconds(0.3f);
 	
 	// Use this for initialization
-	void Start ()
+	void Awake ()
 	{
 		if (_scrollbar == null)
 		{

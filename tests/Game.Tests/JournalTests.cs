@@ -62,7 +62,7 @@ namespace Game.Tests
         public void TheCluesScrollBarIsAtTheTopOnEachCaseAndInteractableWhenShown()
         {
             Assert.Contains("CluesScrollbar: 1", Run("click NewGame", "click JournalTab", "show"));
-            Assert.Contains("CluesScrollbar: 0.2", Run("set CluesScrollbar 0.2", "show"));
+            Assert.Contains("CluesScrollbar: 0.2", Run("wait 0.05", "set CluesScrollbar 0.2", "wait 0.3", "show"));
             Assert.Contains("CluesScrollbar: 1", Run("click CaseTab2", "show"));
             Scrollbar bar = GameObject.Find("CluesScrollbar").GetComponent<Scrollbar>();
             bar.interactable = false;

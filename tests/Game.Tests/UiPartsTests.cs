@@ -84,10 +84,11 @@ namespace Game.Tests
         public void ScrollbarsAreKeptAtTheTop()
         {
             GameObject list = new GameObject("List");
+            list.SetActive(false);
             Scrollbar bar = list.AddComponent<Scrollbar>();
             ScrollbarUI scrollbarUI = list.AddComponent<ScrollbarUI>();
             scrollbarUI.TimeToWaitBeforeValueSet = 0.1f;
-            Run("wait 0");
+            list.SetActive(true);
             scrollbarUI.Construct();
             Assert.Equal(1f, bar.value);
             bar.value = 0.4f;
