@@ -239,6 +239,8 @@ namespace MellaVia.Engine
         {
             if (gameObject.activeSelf)
             {
+                if (fadeOff != null)
+                    StopCoroutine(fadeOff);
                 fadeOff = StartCoroutine(startDisappearTimer());
             }
 

@@ -229,8 +229,10 @@ namespace MellaVia.Engine
         {
             if (gameObject.activeSelf)
             {
-                // A second call while a fade-out is already running overwrites fadeOff with the
-                // new coroutine. Only the latest one is then stopped by ShowPopupSkillStats.
+                // A second call while a fade-out is already running stops the first one, so
+                // ShowPopupSkillStats has only the latest to stop.
+                if (fadeOff != null)
+                    StopCoroutine(fadeOff);
                 fadeOff = StartCoroutine(startDisappearTimer());
             }
         }

@@ -16,6 +16,11 @@ namespace MellaVia.Engine
             DontDestroyOnLoad(this);
         }
 
+        private void OnDisable()
+        {
+            PersistentSingleton<LocalizationService>.Instance.OnChangeLocalization -= OnChangeLocalization;
+        }
+
         private void Awake()
         {
             // Awake runs before Start, so both fields are set before the first Show.
