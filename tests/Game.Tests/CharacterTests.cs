@@ -43,11 +43,12 @@ namespace Game.Tests
 
             // A level that needs Prayer counts only while Prayer is active; its armor is its own.
             Run("click CharacterButton", "lua Actor[\"Apprentice\"].AssistantLevelSlot1 = \"0x0100000000009010\"; " +
-                "Actor[\"Butcher\"].SkillNeededSlot = \"0x0100000000005002\"; Actor[\"Butcher\"].MentalArmor = 2; Variable[\"Character.Update\"] = true",
+                "Actor[\"Butcher\"].SkillNeededSlot = \"0x0100000000005002\"; Actor[\"Butcher\"].MentalArmor = 2; Actor[\"Butcher\"].MentalRestore = 2; Variable[\"Character.Update\"] = true",
                 "wait 1", "click CharacterButton");
             Assert.Equal(3, Rows("AssistantRows").Count);
             Run("click CharacterButton", "lua Variable[\"World.Worldview\"] = -1; Variable[\"Character.Update\"] = false", "wait 1", "click CharacterButton");
             Assert.Contains("PhysicMeleeAttack 1", Rows("AssistantRows"));
+            Assert.Contains("MentalKoeff 2", Rows("AssistantRows"));
             Assert.Contains("Sanity: 58", Run("lua Variable[\"Character.Sanity\"] = 60", "wait 1", "show"));
         }
 

@@ -21,6 +21,10 @@ namespace Game.Tests
             Assert.Contains("EntryText: A recanting heretic wears the yellow cross.", shown);
             Assert.DoesNotContain("falls again", shown);
             Assert.DoesNotContain("wheel", shown);
+
+            // The section buttons' container apart from the bookmarks container.
+            GameObject.Find("Glossary").GetComponent<MellaVia.Engine.GlossaryUI>().ContainerBookmarks = new GameObject("Bookmarks");
+            Assert.Single(Regex.Matches(Run("click GlossaryTab", "show"), "Section: Law"));
         }
 
         [Fact]
@@ -40,6 +44,8 @@ namespace Game.Tests
             Assert.Contains("SubsectionName: Saints", shown);
             Assert.Contains("EntryText: Saint Agatha guards the town against fire.", shown);
             Assert.DoesNotContain("Cathars", shown);
+            // Heresy, shown first, has no picture; Saints has one.
+            Assert.True(GameObject.Find("SubsectionImage").GetComponent<UnityEngine.UI.Image>().enabled);
             Run("click Heresy");
             GlossaryEntryUI[] entries = Object.FindObjectsOfType<GlossaryEntryUI>();
             Assert.False(entries.Single(e => e.EntryDescription.text.Contains("yellow cross")).EntrySource.enabled);
