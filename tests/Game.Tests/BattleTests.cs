@@ -59,7 +59,7 @@ namespace Game.Tests
         public void EnemyGearWornArmorAndSkillTriumphCountOnceInTheOdds()
         {
             string shown = Run("click NewGame",
-                "lua Actor['Butcher'].Weapon = '0x0100000000004006'; Actor['Butcher'].Armor = '0x0100000000004002'",
+                "lua Actor['Butcher'].Weapon = '0x0100000000004006'; Actor['Butcher'].Armor = '0x0100000000004002'; Actor['Apprentice'].Weapon = '0x0100000000004006'",
                 "lua Item['Gambeson'].BattleMental_Armor = 10; Actor['Executioner'].InventoryitemHave_5 = true; Actor['Executioner'].InventoryitemCount_5 = 1; Actor['Executioner'].InventoryitemPlace_5 = 0",
                 "lua Item['SkillPrayer'].BattleTriumphIntimidation_Attack = 9; Variable['World.Worldview'] = -1; Variable['Character.Update'] = true",
                 "choose 4", "show");
@@ -71,6 +71,8 @@ namespace Game.Tests
             // Melee: hero 2 and gambeson 2 against the butcher's 1 and his gambeson's 2.
             Assert.Contains("BattleStage2Success: 1%", shown);
             Assert.Contains("BattleWeaponEnemy: 1", shown);
+            // The apprentice's own dagger.
+            Assert.Contains("BattleWeaponGear: 1", shown);
         }
 
         [Fact]

@@ -1242,8 +1242,8 @@ namespace MellaVia.Engine
         }
 
         /// <summary>
-        /// Builds the assistant from actor fields, with weapon and armor from item fields under the
-        /// same name. Missing weapon or armor ids give NullWeapon or NullArmor.
+        /// Builds the assistant from actor fields; Weapon and Armor hold the Articy Ids of items.
+        /// Missing weapon or armor ids give NullWeapon or NullArmor.
         /// </summary>
         private Assistant TakeAssistant(string name)
         {
@@ -1274,10 +1274,10 @@ namespace MellaVia.Engine
                 v.ArmorStats.ArmorAssistantLevel = new Character.Internals();
                 v.RestoreStats.RestoreAssistantLevel = new Character.Internals();
             }
-            if (DialogueLua.GetItemField(name, "Weapon").AsString != "0x0000000000000000")
-                if (DialogueLua.GetItemField(name, "Weapon").AsString != string.Empty)
+            if (DialogueLua.GetActorField(name, "Weapon").AsString != "0x0000000000000000")
+                if (DialogueLua.GetActorField(name, "Weapon").AsString != string.Empty)
                 {
-                    v.Weapon = TakeWeapon(_dsc.initialDatabase.items[_dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == DialogueLua.GetItemField(name, "Weapon").AsString))].fields.Find(x => x.title == "Name").value);
+                    v.Weapon = TakeWeapon(_dsc.initialDatabase.items[_dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == DialogueLua.GetActorField(name, "Weapon").AsString))].fields.Find(x => x.title == "Name").value);
                 }
                 else
                 {
@@ -1289,10 +1289,10 @@ namespace MellaVia.Engine
             }
 
             //Armor
-            if (DialogueLua.GetItemField(name, "Armor").AsString != "0x0000000000000000")
-                if (DialogueLua.GetItemField(name, "Armor").AsString != string.Empty)
+            if (DialogueLua.GetActorField(name, "Armor").AsString != "0x0000000000000000")
+                if (DialogueLua.GetActorField(name, "Armor").AsString != string.Empty)
                 {
-                    v.Armor = TakeArmor(_dsc.initialDatabase.items[_dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == DialogueLua.GetItemField(name, "Armor").AsString))].fields.Find(x => x.title == "Name").value);
+                    v.Armor = TakeArmor(_dsc.initialDatabase.items[_dsc.initialDatabase.items.FindIndex(x => x.fields.Exists(y => y.title == "Articy Id" && y.value == DialogueLua.GetActorField(name, "Armor").AsString))].fields.Find(x => x.title == "Name").value);
                 }
                 else
                 {
