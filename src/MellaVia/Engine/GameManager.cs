@@ -70,7 +70,7 @@ namespace MellaVia.Engine
 
         private bool isnowloadinglevel;
 
-        float asdas = 4f;
+        float minLoadingScreenSeconds = 4f;
 
         private LoadType loadType = LoadType.New;
 
@@ -254,15 +254,15 @@ namespace MellaVia.Engine
         }
 
         /// <summary>
-        /// Keeps the loading scene for at least asdas seconds (4), then polls once a second until
-        /// OnApplyPersistentData sets FinishLoadLevel. Only then does it hide the start screen and
-        /// unload scene "0".
+        /// Keeps the loading scene for at least minLoadingScreenSeconds (4), then polls once a
+        /// second until OnApplyPersistentData sets FinishLoadLevel. Only then does it hide the
+        /// start screen and unload scene "0".
         /// </summary>
         IEnumerator StartLoadingScreen()
         {
             // Reset here so a flag left set by an earlier load cannot end this one early.
             FinishLoadLevel = false;
-            yield return new WaitForSeconds(asdas);
+            yield return new WaitForSeconds(minLoadingScreenSeconds);
             while (!FinishLoadLevel )
             {
                 yield return new WaitForSeconds(1f);
