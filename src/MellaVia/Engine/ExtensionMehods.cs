@@ -155,7 +155,7 @@ namespace MellaVia.Engine
 
             // This one is read from "TortureSanityKoeff", without the Cost the other Koeff keys
             // carry.
-            _torture.SanityCostKoeff = (float)DialogueLua.GetItemField(name, "TortureSanityKoeff").AsFloat;
+            _torture.SanityCostKoeff = DialogueLua.GetItemField(name, "TortureSanityKoeff").AsFloat;
 
             _torture.VictimHealthHealing = DialogueLua.GetItemField(name, "TortureVictimHealthHealing").AsInt;
 
@@ -164,25 +164,25 @@ namespace MellaVia.Engine
             // A Koeff key missing from the record gives whatever the Lua field lookup returns for
             // a missing value, not the 1 a fresh Torture holds, so any product that uses it can be
             // changed.
-            _torture.StaminaCostKoeff = (float)DialogueLua.GetItemField(name, "TortureStaminaCostKoeff").AsFloat;
+            _torture.StaminaCostKoeff = DialogueLua.GetItemField(name, "TortureStaminaCostKoeff").AsFloat;
 
-            _torture.StaminaHealingKoeff = (float)DialogueLua.GetItemField(name, "TortureStaminaHealingKoeff").AsFloat;
+            _torture.StaminaHealingKoeff = DialogueLua.GetItemField(name, "TortureStaminaHealingKoeff").AsFloat;
 
-            _torture.VictimHealthInstantDamageKoeff = (float)DialogueLua.GetItemField(name, "TortureVictimHealthInstantDamageKoeff").AsFloat;
+            _torture.VictimHealthInstantDamageKoeff = DialogueLua.GetItemField(name, "TortureVictimHealthInstantDamageKoeff").AsFloat;
 
-            _torture.VictimMentalInstantDamageKoeff = (float)DialogueLua.GetItemField(name, "TortureVictimMentalInstantDamageKoeff").AsFloat;
+            _torture.VictimMentalInstantDamageKoeff = DialogueLua.GetItemField(name, "TortureVictimMentalInstantDamageKoeff").AsFloat;
 
-            _torture.VictimHealthDamageOverTimeKoeff = (float)DialogueLua.GetItemField(name, "TortureVictimHealthDamageOverTimeKoeff").AsFloat;
+            _torture.VictimHealthDamageOverTimeKoeff = DialogueLua.GetItemField(name, "TortureVictimHealthDamageOverTimeKoeff").AsFloat;
 
-            _torture.VictimMentalDamageOverTimeKoeff = (float)DialogueLua.GetItemField(name, "TortureVictimMentalDamageOverTimeKoeff").AsFloat;
+            _torture.VictimMentalDamageOverTimeKoeff = DialogueLua.GetItemField(name, "TortureVictimMentalDamageOverTimeKoeff").AsFloat;
 
-            _torture.TimeCostKoeff = (float)DialogueLua.GetItemField(name, "TortureTimeCostKoeff").AsFloat;
+            _torture.TimeCostKoeff = DialogueLua.GetItemField(name, "TortureTimeCostKoeff").AsFloat;
 
-            _torture.TimeMaxKoeff = (float)DialogueLua.GetItemField(name, "TortureTimeMaxKoeff").AsFloat;
+            _torture.TimeMaxKoeff = DialogueLua.GetItemField(name, "TortureTimeMaxKoeff").AsFloat;
 
-            _torture.VictimHealthHealingKoeff = (float)DialogueLua.GetItemField(name, "TortureVictimHealthHealingKoeff").AsFloat;
+            _torture.VictimHealthHealingKoeff = DialogueLua.GetItemField(name, "TortureVictimHealthHealingKoeff").AsFloat;
 
-            _torture.VictimMentalHealingKoeff = (float)DialogueLua.GetItemField(name, "TortureVictimMentalHealingKoeff").AsFloat;
+            _torture.VictimMentalHealingKoeff = DialogueLua.GetItemField(name, "TortureVictimMentalHealingKoeff").AsFloat;
 
             return _torture;
         }
@@ -214,31 +214,31 @@ namespace MellaVia.Engine
 
             _torture.beNaughty = DialogueLua.GetActorField(name, "TorturebeNaughty").AsBool;
 
-            _torture.SanityCostKoeff = (float)DialogueLua.GetActorField(name, "TortureSanityKoeff").AsFloat;
+            _torture.SanityCostKoeff = DialogueLua.GetActorField(name, "TortureSanityKoeff").AsFloat;
 
             _torture.VictimHealthHealing = DialogueLua.GetActorField(name, "TortureVictimHealthHealing").AsInt;
 
             _torture.VictimMentalHealing = DialogueLua.GetActorField(name, "TortureVictimMentalHealing").AsInt;
 
-            _torture.StaminaCostKoeff = (float)DialogueLua.GetActorField(name, "TortureStaminaCostKoeff").AsFloat;
+            _torture.StaminaCostKoeff = DialogueLua.GetActorField(name, "TortureStaminaCostKoeff").AsFloat;
 
-            _torture.StaminaHealingKoeff = (float)DialogueLua.GetActorField(name, "TortureStaminaHealingKoeff").AsFloat;
+            _torture.StaminaHealingKoeff = DialogueLua.GetActorField(name, "TortureStaminaHealingKoeff").AsFloat;
 
-            _torture.VictimHealthInstantDamageKoeff = (float)DialogueLua.GetActorField(name, "TortureVictimHealthInstantDamageKoeff").AsFloat;
+            _torture.VictimHealthInstantDamageKoeff = DialogueLua.GetActorField(name, "TortureVictimHealthInstantDamageKoeff").AsFloat;
 
-            _torture.VictimMentalInstantDamageKoeff = (float)DialogueLua.GetActorField(name, "TortureVictimMentalInstantDamageKoeff").AsFloat;
+            _torture.VictimMentalInstantDamageKoeff = DialogueLua.GetActorField(name, "TortureVictimMentalInstantDamageKoeff").AsFloat;
 
-            _torture.VictimHealthDamageOverTimeKoeff = (float)DialogueLua.GetActorField(name, "TortureVictimHealthDamageOverTimeKoeff").AsFloat;
+            _torture.VictimHealthDamageOverTimeKoeff = DialogueLua.GetActorField(name, "TortureVictimHealthDamageOverTimeKoeff").AsFloat;
 
-            _torture.VictimMentalDamageOverTimeKoeff = (float)DialogueLua.GetActorField(name, "TortureVictimMentalDamageOverTimeKoeff").AsFloat;
+            _torture.VictimMentalDamageOverTimeKoeff = DialogueLua.GetActorField(name, "TortureVictimMentalDamageOverTimeKoeff").AsFloat;
 
-            _torture.TimeCostKoeff = (float)DialogueLua.GetActorField(name, "TortureTimeCostKoeff").AsFloat;
+            _torture.TimeCostKoeff = DialogueLua.GetActorField(name, "TortureTimeCostKoeff").AsFloat;
 
-            _torture.TimeMaxKoeff = (float)DialogueLua.GetActorField(name, "TortureTimeMaxKoeff").AsFloat;
+            _torture.TimeMaxKoeff = DialogueLua.GetActorField(name, "TortureTimeMaxKoeff").AsFloat;
 
-            _torture.VictimHealthHealingKoeff = (float)DialogueLua.GetActorField(name, "TortureVictimHealthHealingKoeff").AsFloat;
+            _torture.VictimHealthHealingKoeff = DialogueLua.GetActorField(name, "TortureVictimHealthHealingKoeff").AsFloat;
 
-            _torture.VictimMentalHealingKoeff = (float)DialogueLua.GetActorField(name, "TortureVictimMentalHealingKoeff").AsFloat;
+            _torture.VictimMentalHealingKoeff = DialogueLua.GetActorField(name, "TortureVictimMentalHealingKoeff").AsFloat;
 
             return _torture;
         }
