@@ -67,10 +67,10 @@ namespace MellaVia.Engine
         
         public Internals GetEffectiveRestore()
         {
-            var nonSpecialInternalsTorture = Internals.Sum(
+            var nonSpecialBonusRestore = Internals.Sum(
                 RestoreStats.RestoreBase,
                 RestoreStats.RestoreAssistantLevel);
-            return Internals.Sum(nonSpecialInternalsTorture, RestoreStats.RestoreSpecialBonus);
+            return Internals.Sum(nonSpecialBonusRestore, RestoreStats.RestoreSpecialBonus);
             
         }
         
@@ -80,10 +80,10 @@ namespace MellaVia.Engine
         /// </summary>
         public Internals GetEffectiveArmor()
         {
-            var nonSpecialInternalsTorture = Internals.Sum(
+            var nonSpecialBonusArmor = Internals.Sum(
                 ArmorStats.ArmorBase,
                 ArmorStats.ArmorAssistantLevel);
-            return Internals.Sum(nonSpecialInternalsTorture, ArmorStats.ArmorSpecialBonus);
+            return Internals.Sum(nonSpecialBonusArmor, ArmorStats.ArmorSpecialBonus);
             
         }
     }
