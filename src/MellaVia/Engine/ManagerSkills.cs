@@ -306,19 +306,19 @@ namespace MellaVia.Engine
 		/// </summary>
 		public Skill TakeSkillFromBase(string skillName)
 		{
-			Skill Go = new Skill();
+			Skill skill = new Skill();
 			
-			Go.technicalName = DialogueLua.GetItemField(skillName, "technicalName").AsString + DialogueLua.GetItemField(skillName, "technicalNamePrefix").AsString;
-			Go.articyId = DialogueLua.GetItemField(skillName, "Articy Id").AsString;
-			Go.exp = DialogueLua.GetItemField(skillName, "Exp").AsInt;
-			Go.rank = DialogueLua.GetItemField(skillName, "Rank").AsInt;
-			Go.tree = (Tree)DialogueLua.GetItemField(skillName, "Tree").AsInt;
+			skill.technicalName = DialogueLua.GetItemField(skillName, "technicalName").AsString + DialogueLua.GetItemField(skillName, "technicalNamePrefix").AsString;
+			skill.articyId = DialogueLua.GetItemField(skillName, "Articy Id").AsString;
+			skill.exp = DialogueLua.GetItemField(skillName, "Exp").AsInt;
+			skill.rank = DialogueLua.GetItemField(skillName, "Rank").AsInt;
+			skill.tree = (Tree)DialogueLua.GetItemField(skillName, "Tree").AsInt;
 
 			MellaVia.Engine.Variables.Character.Internals max = new MellaVia.Engine.Variables.Character.Internals();
 			max.Health = DialogueLua.GetItemField(skillName, "MaxHealth").AsInt;
 			max.Stamina = DialogueLua.GetItemField(skillName, "MaxStamina").AsInt;
 			max.Mental = DialogueLua.GetItemField(skillName, "MaxMental").AsInt;
-			Go.max = max;
+			skill.max = max;
 
 			MellaVia.Engine.Variables.Character.Internals armor = new MellaVia.Engine.Variables.Character.Internals();
 			armor.Health = DialogueLua.GetItemField(skillName, "HealthArmor").AsInt;
@@ -327,7 +327,7 @@ namespace MellaVia.Engine
 			armor.HealthKoeff = DialogueLua.GetItemField(skillName, "HealthArmorKoeff").AsFloat;
 			armor.MentalKoeff = DialogueLua.GetItemField(skillName, "MentalArmorKoeff").AsFloat;
 			armor.StaminaKoeff = DialogueLua.GetItemField(skillName, "StaminaArmorKoeff").AsFloat;
-			Go.armor = armor;
+			skill.armor = armor;
 	    
 			MellaVia.Engine.Variables.Character.Internals restore = new MellaVia.Engine.Variables.Character.Internals();
 			restore.Health = DialogueLua.GetItemField(skillName, "Health").AsInt;
@@ -337,16 +337,16 @@ namespace MellaVia.Engine
 			restore.MentalKoeff = DialogueLua.GetItemField(skillName, "MentalRestoreKoeff").AsFloat;
 			restore.StaminaKoeff = DialogueLua.GetItemField(skillName, "StaminaRestoreKoeff").AsFloat;
 
-			Go.restore = restore;
+			skill.restore = restore;
 
 			MellaVia.Engine.Variables.Character.Internals grestore = new MellaVia.Engine.Variables.Character.Internals();
 			grestore.Health = DialogueLua.GetItemField(skillName, "GHealthRestore").AsInt;
 			grestore.Mental = DialogueLua.GetItemField(skillName, "GMentalRestore").AsInt;
 			grestore.Stamina = DialogueLua.GetItemField(skillName, "GStaminaRestore").AsInt;
-			Go.grestore = grestore;
+			skill.grestore = grestore;
 
-			Go.torture = new MellaVia.Engine.Variables.Character.Torture();
-			Go.torture = Go.torture.GetFromBaseItem(skillName);
+			skill.torture = new MellaVia.Engine.Variables.Character.Torture();
+			skill.torture = skill.torture.GetFromBaseItem(skillName);
 
 			MellaVia.Engine.Variables.Character.BattleVariables battle = new MellaVia.Engine.Variables.Character.BattleVariables();
 			battle.intimidationArmor = DialogueLua.GetItemField(skillName, "BattleIntimidation_Armor").AsInt;
@@ -363,9 +363,9 @@ namespace MellaVia.Engine
 			battle.physicTriumphAttack = DialogueLua.GetItemField(skillName, "BattleTriumphPhysic_Attack").AsInt;
 			battle.penalty = DialogueLua.GetItemField(skillName, "BattlePenalty").AsInt;
 			battle.penaltyKoeff = DialogueLua.GetItemField(skillName, "BattlePenaltyKoeff").AsFloat;
-			Go.battle = battle;
+			skill.battle = battle;
 
-	        return Go;
+	        return skill;
 		}
 
 		/// <summary>
