@@ -42,18 +42,18 @@ namespace MellaVia.Engine
         private void SetHouseUpgrades(DialogueEntry nowEntry)
         {
             Dictionary<string, int> _houseUpgrades = new Dictionary<string, int>();
-            foreach (var VARIABLE in nowEntry.fields)
+            foreach (var field in nowEntry.fields)
             {
                 // Values in this skip list mean the slot holds nothing. Only fields whose title
                 // contains "ItemSlot" are used.
-                if (VARIABLE.value != "notChanged" && VARIABLE.value != "0x0000000000000000" && VARIABLE.value != "-99999" &&
-                    VARIABLE.value != string.Empty && VARIABLE.title.Contains("ItemSlot"))
+                if (field.value != "notChanged" && field.value != "0x0000000000000000" && field.value != "-99999" &&
+                    field.value != string.Empty && field.title.Contains("ItemSlot"))
                 {
                     // Each ItemSlotN field is paired with the ItemSetN field of the same suffix.
                     // For example, ItemSlot2 is read with ItemSet2. The key is the item's Name
                     // looked up by Articy Id, so two slots naming the same item make
                     // Dictionary.Add throw.
-                    _houseUpgrades.Add(ItemDS[ItemDS.FindIndex(x=>x.fields.Exists(y=>y.title == "Articy Id" && y.value == VARIABLE.value))].fields.Find(x=>x.title == "Name").value,int.Parse(nowEntry.fields.Find(x=>x.title == "ItemSet" + VARIABLE.title.Replace("ItemSlot", string.Empty)).value));
+                    _houseUpgrades.Add(ItemDS[ItemDS.FindIndex(x=>x.fields.Exists(y=>y.title == "Articy Id" && y.value == field.value))].fields.Find(x=>x.title == "Name").value,int.Parse(nowEntry.fields.Find(x=>x.title == "ItemSet" + field.title.Replace("ItemSlot", string.Empty)).value));
                 }
             }
             SetHouseUpgrade(_houseUpgrades);
@@ -61,15 +61,15 @@ namespace MellaVia.Engine
 
         private void SetHouseUpgrade(Dictionary<string, int> _houseUpgrades)
         {
-            foreach (var VARIABLE in _houseUpgrades.Keys)
+            foreach (var upgradeName in _houseUpgrades.Keys)
             {
                 // FindIndex returns -1 for a name missing from houseUpgrades, and indexing with -1
                 // throws.
-                PersistentSingleton<ManagerVariables>.Instance.house.isHouseUpgradesHave[PersistentSingleton<ManagerVariables>.Instance.house.houseUpgrades.FindIndex(x => x.Name == VARIABLE)] = _houseUpgrades[VARIABLE] != 0;
-                if (_houseUpgrades[VARIABLE] != 0)
-                    PersistentSingleton<ManagerVariables>.Instance.AddHouseUpgrades(VARIABLE);
+                PersistentSingleton<ManagerVariables>.Instance.house.isHouseUpgradesHave[PersistentSingleton<ManagerVariables>.Instance.house.houseUpgrades.FindIndex(x => x.Name == upgradeName)] = _houseUpgrades[upgradeName] != 0;
+                if (_houseUpgrades[upgradeName] != 0)
+                    PersistentSingleton<ManagerVariables>.Instance.AddHouseUpgrades(upgradeName);
                 else
-                    PersistentSingleton<ManagerVariables>.Instance.DeleteHouseUpgrades(VARIABLE);
+                    PersistentSingleton<ManagerVariables>.Instance.DeleteHouseUpgrades(upgradeName);
             }
         }
 
@@ -123,33 +123,33 @@ namespace MellaVia.Engine
             // The shared field is replaced on every call, so it only ever holds the latest entry's
             // items.
             _ChangeItemList = new Dictionary<string, int>();
-            foreach (var VARIABLE in nowEntry.fields)
+            foreach (var field in nowEntry.fields)
             {
                 // Field values in this list are treated as "no item" and skipped. Every other
                 // non-empty value is taken as an item reference.
-                if (VARIABLE.value != "notChanged" && VARIABLE.value != "0x0000000000000000" &&
-                    VARIABLE.value != "-99999" && VARIABLE.value != string.Empty)
+                if (field.value != "notChanged" && field.value != "0x0000000000000000" &&
+                    field.value != "-99999" && field.value != string.Empty)
                 {
-                    if (VARIABLE.title.Contains("Change"))
+                    if (field.title.Contains("Change"))
                     {
-                        VARIABLE.title = VARIABLE.title.Replace("Change", string.Empty);
+                        field.title = field.title.Replace("Change", string.Empty);
                     }
 
-                    if (VARIABLE.title.Contains("Set"))
+                    if (field.title.Contains("Set"))
                     {
-                        VARIABLE.title = VARIABLE.title.Replace("Set", string.Empty);
+                        field.title = field.title.Replace("Set", string.Empty);
                     }
 
-                    if (VARIABLE.title.Contains("ItemSlot"))
+                    if (field.title.Contains("ItemSlot"))
                     {
                         // The count field is matched with Contains, not equality. For example,
                         // slot suffix "1" also matches "ItemNumber10", and Find returns the first
                         // such field in field order. Any "ItemNumber" text inside the value is
                         // stripped before int.Parse.
-                        _ChangeItemList.Add(VARIABLE.value,
+                        _ChangeItemList.Add(field.value,
                             int.Parse(nowEntry.fields.Find(x =>
                                 x.title.Contains("ItemNumber" +
-                                                 VARIABLE.title.Replace("ItemSlot", string.Empty))).value.Replace("ItemNumber", string.Empty)));
+                                                 field.title.Replace("ItemSlot", string.Empty))).value.Replace("ItemNumber", string.Empty)));
                     }
                 }
             }
@@ -160,17 +160,17 @@ namespace MellaVia.Engine
         internal void ItemExchange(DialogueEntry nowEntry)
         {
             _ChangeItemList = new Dictionary<string, int>();
-            foreach (var VARIABLE in nowEntry.fields)
+            foreach (var field in nowEntry.fields)
             {
-                if (VARIABLE.value != "notChanged" && VARIABLE.value != "0x0000000000000000" &&
-                    VARIABLE.value != "-99999" && VARIABLE.value != string.Empty && VARIABLE.title.Contains("ItemSlot"))
+                if (field.value != "notChanged" && field.value != "0x0000000000000000" &&
+                    field.value != "-99999" && field.value != string.Empty && field.title.Contains("ItemSlot"))
                 {
                     // The count field must be titled exactly "ItemNumber" plus the slot suffix. A
                     // missing field gives null, and .value then throws. A repeated item id throws
                     // on Add.
-                    _ChangeItemList.Add(VARIABLE.value,
+                    _ChangeItemList.Add(field.value,
                         int.Parse(nowEntry.fields.Find(x => x.title == "ItemNumber" +
-                                                            VARIABLE.title.Replace("ItemSlot", string.Empty)).value));
+                                                            field.title.Replace("ItemSlot", string.Empty)).value));
                 }
             }
 
