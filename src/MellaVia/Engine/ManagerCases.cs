@@ -142,11 +142,9 @@ namespace MellaVia.Engine
                 }
 
                 Clue clue = TakeClueFromBase(nameClue);
-                Boolean isActive = false;
-                isActive = clue.IsActive;
                 // Each clue is a new object, so the dictionary key never repeats. The value is a
                 // copy of IsActive taken at read time.
-                _case.Clues.Add(clue, isActive);
+                _case.Clues.Add(clue, clue.IsActive);
                 Clues.Add(clue);
                 if (Debugging)
                 {
