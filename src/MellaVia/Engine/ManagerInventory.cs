@@ -114,8 +114,7 @@ namespace MellaVia.Engine
         private ItemLua[] ItemsTake()
         {
             // Always returns an empty array.
-            ItemLua[] _items = new ItemLua[0];
-            return _items;
+            return new ItemLua[0];
         }
 
         internal void ItemSet(DialogueEntry nowEntry)
