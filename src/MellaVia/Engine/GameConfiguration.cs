@@ -89,8 +89,7 @@ namespace MellaVia.Engine
 
             StreamWriter fileWriter = new StreamWriter(path);
 
-            string data2 = fsJsonPrinter.PrettyJson(embeddedSceneData);
-            fileWriter.WriteLine(data2);
+            fileWriter.WriteLine(fsJsonPrinter.PrettyJson(embeddedSceneData));
 
             fileWriter.Close();
         }
