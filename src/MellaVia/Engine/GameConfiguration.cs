@@ -83,13 +83,13 @@ namespace MellaVia.Engine
         private void SaveJSONFile<T>(string path, T data) where T : class
         {
 
-            fsData embeddedSceneData;
-            fsResult result = serializer.TrySerialize<T>(data, out embeddedSceneData);
+            fsData serializedData;
+            fsResult result = serializer.TrySerialize<T>(data, out serializedData);
             result.AssertSuccessWithoutWarnings();
 
             StreamWriter fileWriter = new StreamWriter(path);
 
-            fileWriter.WriteLine(fsJsonPrinter.PrettyJson(embeddedSceneData));
+            fileWriter.WriteLine(fsJsonPrinter.PrettyJson(serializedData));
 
             fileWriter.Close();
         }
