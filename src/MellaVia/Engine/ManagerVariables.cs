@@ -1348,26 +1348,26 @@ namespace MellaVia.Engine
             assistant.BattleStats.BattleAssistantLevel = ManagerAssistants.TakeCharacterBattleVariables(assistantLevelDataName);
             assistant.tortureStats.TortureAssistantLevel = ExtensionMehods.GetFromBaseActor(assistant.tortureStats.TortureAssistantLevel, assistantLevelDataName);
 
-            Character.Internals B = new Character.Internals();
-            B.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmor").AsInt;
-            B.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmor").AsInt;
-            B.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmor").AsInt;
+            Character.Internals armorLevel = new Character.Internals();
+            armorLevel.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmor").AsInt;
+            armorLevel.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmor").AsInt;
+            armorLevel.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmor").AsInt;
 
-            B.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmorKoeff").AsFloat;
-            B.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmorKoeff").AsFloat;
-            B.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmorKoeff").AsFloat;
-            assistant.ArmorStats.ArmorAssistantLevel = B;
+            armorLevel.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmorKoeff").AsFloat;
+            armorLevel.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmorKoeff").AsFloat;
+            armorLevel.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmorKoeff").AsFloat;
+            assistant.ArmorStats.ArmorAssistantLevel = armorLevel;
 
-            Character.Internals A = new Character.Internals();
+            Character.Internals restoreLevel = new Character.Internals();
 
-            A.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestore").AsInt;
-            A.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestore").AsInt;
-            A.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestore").AsInt;
+            restoreLevel.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestore").AsInt;
+            restoreLevel.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestore").AsInt;
+            restoreLevel.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestore").AsInt;
 
-            A.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestoreKoeff").AsFloat;
-            A.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestoreKoeff").AsFloat;
-            A.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestoreKoeff").AsFloat;
-            assistant.RestoreStats.RestoreAssistantLevel = A;
+            restoreLevel.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestoreKoeff").AsFloat;
+            restoreLevel.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestoreKoeff").AsFloat;
+            restoreLevel.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestoreKoeff").AsFloat;
+            assistant.RestoreStats.RestoreAssistantLevel = restoreLevel;
         }
 
         /// <summary>
