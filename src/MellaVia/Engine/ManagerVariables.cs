@@ -648,32 +648,32 @@ namespace MellaVia.Engine
         public void AddHouseUpgrades(string name)
         {
 
-            string articyId = "nope";
+            string haveField = "nope";
             for (int i = 1; i <= DialogueLua.GetItemField(HouseName, "HouseAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetItemField(HouseName, "HouseitemSlot_" + i).AsString == DialogueLua.GetItemField(name, "Articy Id").AsString)
-                    articyId = "HouseitemHave_" + i;
+                    haveField = "HouseitemHave_" + i;
 
             }
 
-            if (articyId != "nope")
+            if (haveField != "nope")
             {
-                DialogueLua.SetItemField(HouseName, articyId, "True");
+                DialogueLua.SetItemField(HouseName, haveField, "True");
             }
         }
 
         public void DeleteHouseUpgrades(string name)
         {
-            string articyId = "nope";
+            string haveField = "nope";
             for (int i = 1; i <= DialogueLua.GetItemField(HouseName, "HouseAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetItemField(HouseName, "HouseitemSlot_" + i).AsString == DialogueLua.GetItemField(name, "Articy Id").AsString)
-                    articyId = "HouseitemHave_" + i;
+                    haveField = "HouseitemHave_" + i;
 
             }
-            if (articyId != "nope")
+            if (haveField != "nope")
             {
-                DialogueLua.SetItemField(HouseName, articyId, "False");
+                DialogueLua.SetItemField(HouseName, haveField, "False");
             }
         }
 
