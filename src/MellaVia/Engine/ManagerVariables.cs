@@ -563,8 +563,7 @@ namespace MellaVia.Engine
             basement.sumCorpsePart.battle.physicAttack = 0;
             basement.sumCorpsePart.battle.penalty = 0;
             basement.sumCorpsePart.battle.penaltyKoeff = 1;
-            Character.Torture torture = new Character.Torture();
-            basement.sumCorpsePart.torture = torture;
+            basement.sumCorpsePart.torture = new Character.Torture();
         }
 
         /// <summary>
@@ -1311,8 +1310,7 @@ namespace MellaVia.Engine
         /// </summary>
         private bool TakeAssistantLevel(ref Assistant assistant, string levelNumber)
         {
-            var v = DialogueLua.GetActorField(assistant.Name, "AssistantLevelSlot" + levelNumber);
-            string assistantLevelDataArticyID = v.AsString;
+            string assistantLevelDataArticyID = DialogueLua.GetActorField(assistant.Name, "AssistantLevelSlot" + levelNumber).AsString;
 
             if (assistantLevelDataArticyID == "0x0000000000000000" || assistantLevelDataArticyID == string.Empty)
                 return false;
