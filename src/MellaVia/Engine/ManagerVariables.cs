@@ -563,8 +563,7 @@ namespace MellaVia.Engine
             basement.sumCorpsePart.battle.physicAttack = 0;
             basement.sumCorpsePart.battle.penalty = 0;
             basement.sumCorpsePart.battle.penaltyKoeff = 1;
-            Character.Torture torture = new Character.Torture();
-            basement.sumCorpsePart.torture = torture;
+            basement.sumCorpsePart.torture = new Character.Torture();
         }
 
         /// <summary>
@@ -648,32 +647,32 @@ namespace MellaVia.Engine
         public void AddHouseUpgrades(string name)
         {
 
-            string articyId = "nope";
+            string haveField = "nope";
             for (int i = 1; i <= DialogueLua.GetItemField(HouseName, "HouseAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetItemField(HouseName, "HouseitemSlot_" + i).AsString == DialogueLua.GetItemField(name, "Articy Id").AsString)
-                    articyId = "HouseitemHave_" + i;
+                    haveField = "HouseitemHave_" + i;
 
             }
 
-            if (articyId != "nope")
+            if (haveField != "nope")
             {
-                DialogueLua.SetItemField(HouseName, articyId, "True");
+                DialogueLua.SetItemField(HouseName, haveField, "True");
             }
         }
 
         public void DeleteHouseUpgrades(string name)
         {
-            string articyId = "nope";
+            string haveField = "nope";
             for (int i = 1; i <= DialogueLua.GetItemField(HouseName, "HouseAvailableSlotsCount").AsInt; i++)
             {
                 if (DialogueLua.GetItemField(HouseName, "HouseitemSlot_" + i).AsString == DialogueLua.GetItemField(name, "Articy Id").AsString)
-                    articyId = "HouseitemHave_" + i;
+                    haveField = "HouseitemHave_" + i;
 
             }
-            if (articyId != "nope")
+            if (haveField != "nope")
             {
-                DialogueLua.SetItemField(HouseName, articyId, "False");
+                DialogueLua.SetItemField(HouseName, haveField, "False");
             }
         }
 
@@ -1311,8 +1310,7 @@ namespace MellaVia.Engine
         /// </summary>
         private bool TakeAssistantLevel(ref Assistant assistant, string levelNumber)
         {
-            var v = DialogueLua.GetActorField(assistant.Name, "AssistantLevelSlot" + levelNumber);
-            string assistantLevelDataArticyID = v.AsString;
+            string assistantLevelDataArticyID = DialogueLua.GetActorField(assistant.Name, "AssistantLevelSlot" + levelNumber).AsString;
 
             if (assistantLevelDataArticyID == "0x0000000000000000" || assistantLevelDataArticyID == string.Empty)
                 return false;
@@ -1348,26 +1346,26 @@ namespace MellaVia.Engine
             assistant.BattleStats.BattleAssistantLevel = ManagerAssistants.TakeCharacterBattleVariables(assistantLevelDataName);
             assistant.tortureStats.TortureAssistantLevel = ExtensionMehods.GetFromBaseActor(assistant.tortureStats.TortureAssistantLevel, assistantLevelDataName);
 
-            Character.Internals B = new Character.Internals();
-            B.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmor").AsInt;
-            B.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmor").AsInt;
-            B.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmor").AsInt;
+            Character.Internals armorLevel = new Character.Internals();
+            armorLevel.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmor").AsInt;
+            armorLevel.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmor").AsInt;
+            armorLevel.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmor").AsInt;
 
-            B.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmorKoeff").AsFloat;
-            B.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmorKoeff").AsFloat;
-            B.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmorKoeff").AsFloat;
-            assistant.ArmorStats.ArmorAssistantLevel = B;
+            armorLevel.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthArmorKoeff").AsFloat;
+            armorLevel.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalArmorKoeff").AsFloat;
+            armorLevel.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaArmorKoeff").AsFloat;
+            assistant.ArmorStats.ArmorAssistantLevel = armorLevel;
 
-            Character.Internals A = new Character.Internals();
+            Character.Internals restoreLevel = new Character.Internals();
 
-            A.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestore").AsInt;
-            A.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestore").AsInt;
-            A.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestore").AsInt;
+            restoreLevel.Health = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestore").AsInt;
+            restoreLevel.Mental = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestore").AsInt;
+            restoreLevel.Stamina = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestore").AsInt;
 
-            A.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestoreKoeff").AsFloat;
-            A.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestoreKoeff").AsFloat;
-            A.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestoreKoeff").AsFloat;
-            assistant.RestoreStats.RestoreAssistantLevel = A;
+            restoreLevel.HealthKoeff = DialogueLua.GetActorField(assistantLevelDataName, "HealthRestoreKoeff").AsFloat;
+            restoreLevel.MentalKoeff = DialogueLua.GetActorField(assistantLevelDataName, "MentalRestoreKoeff").AsFloat;
+            restoreLevel.StaminaKoeff = DialogueLua.GetActorField(assistantLevelDataName, "StaminaRestoreKoeff").AsFloat;
+            assistant.RestoreStats.RestoreAssistantLevel = restoreLevel;
         }
 
         /// <summary>
