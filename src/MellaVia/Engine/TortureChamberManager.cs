@@ -18,7 +18,7 @@ namespace MellaVia.Engine
 
         public List<ActionHelper> actionsHelper { get; private set; }
         public string Unique { get; private set; }
-        public HelperС Helper { get; private set; }
+        public HelperC Helper { get; private set; }
         public TortureStates TortureState { get; private set; }
         private GameConfiguration _gameConfiguration;
         private DialogueSystemController _dsc;
@@ -144,7 +144,7 @@ namespace MellaVia.Engine
             {
                 isEducation = true;
             }
-            Helper = new HelperС();
+            Helper = new HelperC();
             Unique = Guid.NewGuid().ToString("N");
             _historyChangeByTick = new HistoryChange();
             _timeSec = Time.time;
@@ -1125,7 +1125,7 @@ namespace MellaVia.Engine
         }
 
 
-        public class HelperС
+        public class HelperC
         {
             public HelperRelativeAction helperRelativeActionNow = HelperRelativeAction.None;
             
