@@ -683,8 +683,8 @@ namespace MellaVia.Engine
         /// </summary>
         private void SetVictim()
         {
-            int Victim = _dsc.initialDatabase.actors.FindIndex(x => x.fields.Exists(y => y.title == "technicalName" && y.value == victimNow.technicalName));
-            string name = _dsc.initialDatabase.actors[Victim].fields.Find(x => x.title == "Name").value;
+            int victimIndex = _dsc.initialDatabase.actors.FindIndex(x => x.fields.Exists(y => y.title == "technicalName" && y.value == victimNow.technicalName));
+            string name = _dsc.initialDatabase.actors[victimIndex].fields.Find(x => x.title == "Name").value;
             DialogueLua.SetActorField(name, "isAlive", ((victimNow.isAlivePhysic == true) ? (1) : (0)) != 0);
             DialogueLua.SetActorField(name, "isInsane", ((victimNow.isAliveMental == false) ? (1) : (0)) != 0);
             DialogueLua.SetActorField(name, "isBlind", ((victimNow.traumaHistory.Contains(TraumaType.Blinding) == true) ? (1) : (0)) != 0);
@@ -714,8 +714,8 @@ namespace MellaVia.Engine
         private Victim TakeVictim(int idVictim)
         {
             Victim _victim = new Victim();
-            int Victim = _dsc.initialDatabase.actors.FindIndex(x => x.fields.Exists(y => y.title == "NumberVictim" && y.value == idVictim.ToString()));
-            _victim.name = _dsc.initialDatabase.actors[Victim].fields.Find(x => x.title == "Name").value;
+            int victimIndex = _dsc.initialDatabase.actors.FindIndex(x => x.fields.Exists(y => y.title == "NumberVictim" && y.value == idVictim.ToString()));
+            _victim.name = _dsc.initialDatabase.actors[victimIndex].fields.Find(x => x.title == "Name").value;
             _victim.technicalName = DialogueLua.GetActorField(_victim.name, "technicalName").AsString;
 
             _victim.actionsDeny.Clear();
@@ -742,7 +742,7 @@ namespace MellaVia.Engine
             // Example: base time 20, TimeMax 5, TimeMaxKoeff 1.2 gives 30 time units.
             _victim.time = Mathf.RoundToInt((DialogueLua.GetActorField(_victim.name, "time").AsInt + GetSumModifiersTorture().TimeMax) * GetSumModifiersTorture().TimeMaxKoeff);
 
-            _victim.questions = TakeQuestions(Victim);
+            _victim.questions = TakeQuestions(victimIndex);
             _victim.stepMentalArr[0] = DialogueLua.GetActorField(_victim.name, "stepMental1").AsInt;
             _victim.stepMentalArr[1] = DialogueLua.GetActorField(_victim.name, "stepMental2").AsInt;
             _victim.stepPhysicArr[0] = DialogueLua.GetActorField(_victim.name, "stepPhysic1").AsInt;
