@@ -685,11 +685,11 @@ namespace MellaVia.Engine
         {
             int victimIndex = _dsc.initialDatabase.actors.FindIndex(x => x.fields.Exists(y => y.title == "technicalName" && y.value == victimNow.technicalName));
             string name = _dsc.initialDatabase.actors[victimIndex].fields.Find(x => x.title == "Name").value;
-            DialogueLua.SetActorField(name, "isAlive", ((victimNow.isAlivePhysic == true) ? (1) : (0)) != 0);
-            DialogueLua.SetActorField(name, "isInsane", ((victimNow.isAliveMental == false) ? (1) : (0)) != 0);
-            DialogueLua.SetActorField(name, "isBlind", ((victimNow.traumaHistory.Contains(TraumaType.Blinding) == true) ? (1) : (0)) != 0);
-            DialogueLua.SetActorField(name, "isLimbCutOff", ((victimNow.traumaHistory.Contains(TraumaType.CuttingOffTheLimb) == true) ? (1) : (0)) != 0);
-            DialogueLua.SetActorField(name, "isConfessionAchieved", ((victimNow.questions[0].answerStateNow == AnswerState.Positive) ? (1) : (0)) != 0);
+            DialogueLua.SetActorField(name, "isAlive", victimNow.isAlivePhysic == true);
+            DialogueLua.SetActorField(name, "isInsane", victimNow.isAliveMental == false);
+            DialogueLua.SetActorField(name, "isBlind", victimNow.traumaHistory.Contains(TraumaType.Blinding) == true);
+            DialogueLua.SetActorField(name, "isLimbCutOff", victimNow.traumaHistory.Contains(TraumaType.CuttingOffTheLimb) == true);
+            DialogueLua.SetActorField(name, "isConfessionAchieved", victimNow.questions[0].answerStateNow == AnswerState.Positive);
             DialogueLua.SetActorField(name, "nowMentalStep", victimNow.StepMental);
             DialogueLua.SetActorField(name, "nowPhysicStep", victimNow.StepPhysic);
             DialogueLua.SetActorField(name, "wasInTorture", true);
