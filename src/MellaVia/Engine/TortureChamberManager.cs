@@ -199,8 +199,7 @@ namespace MellaVia.Engine
 
                 weightedRandomizer.Add(i, list[i].chance);
             }
-            int idAction = weightedRandomizer.NextWithReplacement();
-            return idAction;
+            return weightedRandomizer.NextWithReplacement();
         }
 
         /// <summary>
@@ -653,7 +652,7 @@ namespace MellaVia.Engine
                     break;
 
             }
-                     switch (physicHistory = physicHistory - victimNow.StepPhysic)
+                     switch (physicHistory - victimNow.StepPhysic)
             {
                 case (VictimStep25aInOldTorture):
                     _historyChangeByTick.VictimPhysic = ChangeState.Up;
@@ -723,8 +722,7 @@ namespace MellaVia.Engine
             // index, not the action id.
             for (int j = 0; j < actions.Count; j++)
             {
-                Lua.Result a = DialogueLua.GetActorField(_victim.name, "Actions_" + j);
-                if (a.AsBool == false)
+                if (DialogueLua.GetActorField(_victim.name, "Actions_" + j).AsBool == false)
                 {
                     _victim.actionsDeny.Add(j);
                 }
