@@ -250,8 +250,7 @@ namespace MellaVia.Engine
         private int GetResultRandom()
         {
             // Unity's integer Range excludes the upper bound, so this yields 1 to 100.
-            var itemResult = Random.Range(1, 101);
-            return itemResult;
+            return Random.Range(1, 101);
         }
 
         /// <summary>

@@ -460,7 +460,7 @@ namespace MellaVia.Engine
                     ResultText.text = SetTextValue(LocalizationService.Instance.GetTextByKey("BattleFail"));
                     break;
             }
-            bool _updateUI = ShowStatInfo();
+            ShowStatInfo();
 
             // Wait one frame so the refreshed text is laid out before the values canvas fades in.
             yield return new WaitForEndOfFrame();
