@@ -18,7 +18,7 @@ namespace MellaVia.Engine
 
         public List<ActionHelper> actionsHelper { get; private set; }
         public string Unique { get; private set; }
-        public HelperС Helper { get; private set; }
+        public HelperC Helper { get; private set; }
         public TortureStates TortureState { get; private set; }
         private GameConfiguration _gameConfiguration;
         private DialogueSystemController _dsc;
@@ -144,7 +144,7 @@ namespace MellaVia.Engine
             {
                 isEducation = true;
             }
-            Helper = new HelperС();
+            Helper = new HelperC();
             Unique = Guid.NewGuid().ToString("N");
             _historyChangeByTick = new HistoryChange();
             _timeSec = Time.time;
@@ -199,8 +199,7 @@ namespace MellaVia.Engine
 
                 weightedRandomizer.Add(i, list[i].chance);
             }
-            int idAction = weightedRandomizer.NextWithReplacement();
-            return idAction;
+            return weightedRandomizer.NextWithReplacement();
         }
 
         /// <summary>
@@ -653,7 +652,7 @@ namespace MellaVia.Engine
                     break;
 
             }
-                     switch (physicHistory = physicHistory - victimNow.StepPhysic)
+                     switch (physicHistory - victimNow.StepPhysic)
             {
                 case (VictimStep25aInOldTorture):
                     _historyChangeByTick.VictimPhysic = ChangeState.Up;
@@ -683,13 +682,13 @@ namespace MellaVia.Engine
         /// </summary>
         private void SetVictim()
         {
-            int Victim = _dsc.initialDatabase.actors.FindIndex(x => x.fields.Exists(y => y.title == "technicalName" && y.value == victimNow.technicalName));
-            string name = _dsc.initialDatabase.actors[Victim].fields.Find(x => x.title == "Name").value;
-            DialogueLua.SetActorField(name, "isAlive", ((victimNow.isAlivePhysic == true) ? (1) : (0)) != 0);
-            DialogueLua.SetActorField(name, "isInsane", ((victimNow.isAliveMental == false) ? (1) : (0)) != 0);
-            DialogueLua.SetActorField(name, "isBlind", ((victimNow.traumaHistory.Contains(TraumaType.Blinding) == true) ? (1) : (0)) != 0);
-            DialogueLua.SetActorField(name, "isLimbCutOff", ((victimNow.traumaHistory.Contains(TraumaType.CuttingOffTheLimb) == true) ? (1) : (0)) != 0);
-            DialogueLua.SetActorField(name, "isConfessionAchieved", ((victimNow.questions[0].answerStateNow == AnswerState.Positive) ? (1) : (0)) != 0);
+            int victimIndex = _dsc.initialDatabase.actors.FindIndex(x => x.fields.Exists(y => y.title == "technicalName" && y.value == victimNow.technicalName));
+            string name = _dsc.initialDatabase.actors[victimIndex].fields.Find(x => x.title == "Name").value;
+            DialogueLua.SetActorField(name, "isAlive", victimNow.isAlivePhysic == true);
+            DialogueLua.SetActorField(name, "isInsane", victimNow.isAliveMental == false);
+            DialogueLua.SetActorField(name, "isBlind", victimNow.traumaHistory.Contains(TraumaType.Blinding) == true);
+            DialogueLua.SetActorField(name, "isLimbCutOff", victimNow.traumaHistory.Contains(TraumaType.CuttingOffTheLimb) == true);
+            DialogueLua.SetActorField(name, "isConfessionAchieved", victimNow.questions[0].answerStateNow == AnswerState.Positive);
             DialogueLua.SetActorField(name, "nowMentalStep", victimNow.StepMental);
             DialogueLua.SetActorField(name, "nowPhysicStep", victimNow.StepPhysic);
             DialogueLua.SetActorField(name, "wasInTorture", true);
@@ -714,8 +713,8 @@ namespace MellaVia.Engine
         private Victim TakeVictim(int idVictim)
         {
             Victim _victim = new Victim();
-            int Victim = _dsc.initialDatabase.actors.FindIndex(x => x.fields.Exists(y => y.title == "NumberVictim" && y.value == idVictim.ToString()));
-            _victim.name = _dsc.initialDatabase.actors[Victim].fields.Find(x => x.title == "Name").value;
+            int victimIndex = _dsc.initialDatabase.actors.FindIndex(x => x.fields.Exists(y => y.title == "NumberVictim" && y.value == idVictim.ToString()));
+            _victim.name = _dsc.initialDatabase.actors[victimIndex].fields.Find(x => x.title == "Name").value;
             _victim.technicalName = DialogueLua.GetActorField(_victim.name, "technicalName").AsString;
 
             _victim.actionsDeny.Clear();
@@ -723,8 +722,7 @@ namespace MellaVia.Engine
             // index, not the action id.
             for (int j = 0; j < actions.Count; j++)
             {
-                Lua.Result a = DialogueLua.GetActorField(_victim.name, "Actions_" + j);
-                if (a.AsBool == false)
+                if (DialogueLua.GetActorField(_victim.name, "Actions_" + j).AsBool == false)
                 {
                     _victim.actionsDeny.Add(j);
                 }
@@ -742,7 +740,7 @@ namespace MellaVia.Engine
             // Example: base time 20, TimeMax 5, TimeMaxKoeff 1.2 gives 30 time units.
             _victim.time = Mathf.RoundToInt((DialogueLua.GetActorField(_victim.name, "time").AsInt + GetSumModifiersTorture().TimeMax) * GetSumModifiersTorture().TimeMaxKoeff);
 
-            _victim.questions = TakeQuestions(Victim);
+            _victim.questions = TakeQuestions(victimIndex);
             _victim.stepMentalArr[0] = DialogueLua.GetActorField(_victim.name, "stepMental1").AsInt;
             _victim.stepMentalArr[1] = DialogueLua.GetActorField(_victim.name, "stepMental2").AsInt;
             _victim.stepPhysicArr[0] = DialogueLua.GetActorField(_victim.name, "stepPhysic1").AsInt;
@@ -1125,7 +1123,7 @@ namespace MellaVia.Engine
         }
 
 
-        public class HelperС
+        public class HelperC
         {
             public HelperRelativeAction helperRelativeActionNow = HelperRelativeAction.None;
             
