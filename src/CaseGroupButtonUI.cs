@@ -104,7 +104,7 @@ public class CaseGroupButtonUI : MonoBehaviour
         _Button.spriteState = newSpriteState;
 
         // Reference comparison, so only this exact group instance is animated as selected.
-        if ((object)casesUI._managerCases.CaseGroups[casesUI.SelectedCaseGroup] == (object)caseGroup)
+        if (casesUI._managerCases.CaseGroups[casesUI.SelectedCaseGroup] == caseGroup)
         {
             AnimateSelectedCaseGroup();
         }
