@@ -114,8 +114,8 @@ public class CasesUI : MonoBehaviour
         // Expects SelectedCaseGroup to be a valid index, which holds once ConstructCasesPanel has
         // passed its range check.
         var caseInCaseGroup = _managerCases.CaseGroups[SelectedCaseGroup].Cases.Find(x => x.technicalName == caseName);
-        int caseGroupIndex = _managerCases.CaseGroups[SelectedCaseGroup].Cases.IndexOf(caseInCaseGroup);
-        ConstructCasePage(caseGroupIndex);
+        int caseIndex = _managerCases.CaseGroups[SelectedCaseGroup].Cases.IndexOf(caseInCaseGroup);
+        ConstructCasePage(caseIndex);
     }
     //Main fnctions
     public void ConstructCasesPanel(bool newBookmarks, int selectedCaseGroup)
