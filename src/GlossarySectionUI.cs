@@ -57,8 +57,7 @@ public class GlossarySectionUI : MonoBehaviour
         }
 
         // Default subsection
-        Glossary.Section defaultSection = _section;
-        Glossary.Subsection defaultSubsection = defaultSection.SubsectionsList[0];
+        Glossary.Subsection defaultSubsection = _section.SubsectionsList[0];
         SubsectionUI.Construct (_managerGlossary, defaultSubsection);
     }
 
