@@ -133,8 +133,7 @@ public class ClueDescriptionUI : MonoBehaviour {
         // tag and no closing tag.
         List<string> closingStrings = new List<string>();
         for (int i = 0; i < richTexts.Count; i++) {
-            StringBuilder closingString = new StringBuilder(richTexts[i] == string.Empty ? string.Empty : richTexts[i].Substring(0, 1) + "/" + richTexts[i].Substring(1));
-            closingStrings.Add(closingString.ToString());
+            closingStrings.Add(richTexts[i] == string.Empty ? string.Empty : richTexts[i].Substring(0, 1) + "/" + richTexts[i].Substring(1));
         }
         StringBuilder stringBuilder = new StringBuilder(targetedString);
         for (int i = 0; i < richTexts.Count; i++) {
