@@ -401,7 +401,7 @@ namespace MellaVia.Engine
             }
             // Multipliers are compared to 1 exactly as floats. A value such as 0.9999 counts as a
             // change and gets a row.
-            if (_skill.armor.HealthKoeff != (float)1)
+            if (_skill.armor.HealthKoeff != 1)
             {
                 if (UseText)
                 {
@@ -416,7 +416,7 @@ namespace MellaVia.Engine
                     ArmorHealthKoeffRow.transform.SetParent(RowsContainer, false);
                 }
             }
-            if (_skill.armor.MentalKoeff != (float)1)
+            if (_skill.armor.MentalKoeff != 1)
             {
                 if (UseText)
                 {
@@ -431,7 +431,7 @@ namespace MellaVia.Engine
                     ArmorMentalKoeffRow.transform.SetParent(RowsContainer, false);
                 }
             }
-            if (_skill.armor.StaminaKoeff != (float)1)
+            if (_skill.armor.StaminaKoeff != 1)
             {
                 if (UseText)
                 {
@@ -447,7 +447,7 @@ namespace MellaVia.Engine
                 }
             }
             // The restore multipliers use labels and icons named after the restore stats.
-            if (_skill.restore.HealthKoeff != (float)1)
+            if (_skill.restore.HealthKoeff != 1)
             {
                 if (UseText)
                 {
@@ -462,7 +462,7 @@ namespace MellaVia.Engine
                     ArmorRestoreHealthKoeffRow.transform.SetParent(RowsContainer, false);
                 }
             }
-            if (_skill.restore.MentalKoeff != (float)1)
+            if (_skill.restore.MentalKoeff != 1)
             {
                 if (UseText)
                 {
@@ -477,7 +477,7 @@ namespace MellaVia.Engine
                     ArmorRestoreMentalKoeffRow.transform.SetParent(RowsContainer, false);
                 }
             }
-            if (_skill.restore.StaminaKoeff != (float)1)
+            if (_skill.restore.StaminaKoeff != 1)
             {
                 if (UseText)
                 {
@@ -555,7 +555,7 @@ namespace MellaVia.Engine
             }
             // The torture sanity cost has two parts: a flat cost shown when it is not 0, and a
             // multiplier shown when it is not 1.
-            if (_skill.torture.SanityCostKoeff != (float)1)
+            if (_skill.torture.SanityCostKoeff != 1)
             {
                 if (UseText)
                 {
@@ -768,7 +768,7 @@ namespace MellaVia.Engine
                 }
             }
             // A multiplier of exactly 1 means no change to the penalty, so no row is added.
-            if (_skill.battle.penaltyKoeff != (float)1)
+            if (_skill.battle.penaltyKoeff != 1)
             {
                 if (UseText)
                 {
