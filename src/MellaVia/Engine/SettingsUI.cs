@@ -202,9 +202,7 @@ namespace MellaVia.Engine
             {
                 if (ResolutionNowForWindow.width == _resolutions[i].width && ResolutionNowForWindow.height == _resolutions[i].height)
                 {
-                    int indexequal = i;
-                    indexequal -= 4;
-                    ResolutionChoise.value = indexequal;
+                    ResolutionChoise.value = i - 4;
                     return;
                 }
             }
