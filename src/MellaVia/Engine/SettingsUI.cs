@@ -104,7 +104,7 @@ namespace MellaVia.Engine
             ResolutionChoise.RefreshShownValue();
 
             //ставим состоние выключателя(mute) звука в положение ,если все включены, то состояние включено, если хоть 1 выключен, то в выкл состоянии
-            Mute.isOn = (PlayerPrefs.GetInt("SM_SoundMute") != 1 || PlayerPrefs.GetInt("SM_MusicMute") != 1 ? 0 : 1) != 0 ;
+            Mute.isOn = PlayerPrefs.GetInt("SM_SoundMute") == 1 && PlayerPrefs.GetInt("SM_MusicMute") == 1;
             //выставляем значения звука на последние из настроек
             MusicVolume.value = PlayerPrefs.GetFloat("SM_MusicVolume");
             SoundVolume.value = PlayerPrefs.GetFloat("SM_SoundVolume");
