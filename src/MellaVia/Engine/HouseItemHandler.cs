@@ -23,7 +23,7 @@ namespace MellaVia.Engine
             }
         }
 
-        public void InitializedItemUI(Transform parent, ItemLua itemLua, Cell.TypeOutfit cell)
+        public void InitializedItemUI(Transform parent, ItemLua itemLua, Cell.TypeOutfit cellType)
         {
             // With false, the item keeps its local layout instead of its world position. It is
             // then centred in the parent.
@@ -31,7 +31,7 @@ namespace MellaVia.Engine
      
             SetItem(itemLua);
             Initilization();
-            SetTypeCell(cell);
+            SetTypeCell(cellType);
             transform.localPosition = Vector3.zero;
 
             Localize();

@@ -84,12 +84,12 @@ namespace MellaVia.Engine
             }
         }
 
-        public void InitializedItemUI(Transform parent, ItemLua itemLua, Cell.TypeOutfit cell, bool isBackpack)
+        public void InitializedItemUI(Transform parent, ItemLua itemLua, Cell.TypeOutfit cellType, bool isBackpack)
         {
             transform.SetParent(parent, false);
             SetItem(itemLua);
             Initilization();
-            SetTypeCell(cell);
+            SetTypeCell(cellType);
             // Must follow SetItem, because the compact branch reads item.technicalName.
             SetUIType(isBackpack, parent.GetComponent<Cell>());
             transform.localPosition = Vector3.zero;

@@ -22,9 +22,9 @@ namespace MellaVia.Engine
         {
         }
 
-        public void SetTypeCell(Cell.TypeOutfit cell)
+        public void SetTypeCell(Cell.TypeOutfit cellType)
         {
-            typeOutfit = cell;
+            typeOutfit = cellType;
         }
 
         protected virtual void Localize()
